@@ -1,0 +1,21 @@
+using System.Windows.Forms;
+using ArcSceneLib.FeatPars;
+using ESRI.ArcGIS.Geometry;
+namespace Geo3DVisualization {
+    public partial class BoreholeWF : Form {
+        /// <summary>
+        /// Fields are set before InitializeComponent because the designer code passes them to the
+        /// BoreholeUC constructor.
+        /// </summary>
+        public BoreholeWF( double xAxisAzimuth,ISpatialReference sR,Text3DPars text3DPars)
+        {
+            this.xAxisAzimuth = xAxisAzimuth;
+            this.sR = sR;
+            this.text3DPars = text3DPars;
+            InitializeComponent();
+        }
+        double xAxisAzimuth;
+        ISpatialReference sR;
+        Text3DPars text3DPars;
+    }
+}

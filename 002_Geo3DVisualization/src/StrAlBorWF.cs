@@ -1,0 +1,25 @@
+using System.Windows.Forms;
+
+using ArcSceneLib.FeatPars;
+using ESRI.ArcGIS.Geometry;
+
+namespace Geo3DVisualization
+{
+    public partial class StrAlBorWF : Form
+    {
+        private double xAxisAzimuth;
+        private ISpatialReference sR;
+        private Text3DPars text3DPars;
+
+        public StrAlBorWF(double xAxisAzimuth, ISpatialReference sR, Text3DPars text3DPars)
+        {
+            this.xAxisAzimuth = xAxisAzimuth;
+            this.sR = sR;
+            this.text3DPars = text3DPars;
+
+            // The fields are set before InitializeComponent because it passes them to the
+            // StrAlBorUC constructor.
+            InitializeComponent();
+        }
+    }
+}
