@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ESRI.ArcGIS.Geodatabase;
-using FeatPars;
+using static ArcSceneLib.FeatPars;
 using ESRI.ArcGIS.Geometry;
 using System.Windows.Forms;
 using ESRI.ArcGIS.esriSystem;

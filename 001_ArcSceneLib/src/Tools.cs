@@ -1,5 +1,5 @@
-using FeatPars;
-using Objects;
+using static ArcSceneLib.FeatPars;
+using static ArcSceneLib.Objects;
 using System;
 using System.Collections;
 using System.Collections.Generic;

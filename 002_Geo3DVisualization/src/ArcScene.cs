@@ -2,10 +2,8 @@ using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geometry;
-using ESRI.ArcGIS.GlobeCore;
 using ESRI.ArcGIS.ArcScene;
 using ESRI.ArcGIS.Analyst3D;
-using ESRI.ADF.BaseClasses;
 using Geo3DVisualization.Internal;
 using ESRI.ArcGIS.esriSystem;
 

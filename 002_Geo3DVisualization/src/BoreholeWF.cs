@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 using ESRI.ArcGIS.Geometry;
 namespace Geo3DVisualization {
     public partial class BoreholeWF : Form {

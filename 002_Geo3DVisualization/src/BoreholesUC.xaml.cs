@@ -2,10 +2,10 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 
-using static BrowseDialogs;
+using static Geo3DVisualization.BrowseDialogs;
 
 using ArcSceneLib;
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 using static ArcSceneLib.Gui;
 using static ArcSceneLib.Input;
 using static ArcSceneLib.Output;

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ESRI.ArcGIS.Catalog;
 using ArcSceneLib;
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 using System.IO;
 
 namespace Geo3DVisualization

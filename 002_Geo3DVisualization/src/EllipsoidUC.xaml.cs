@@ -95,35 +95,35 @@ namespace Geo3DVisualization
         /// </summary>
         private bool ValidateTxB()
         {
-            bool isValidDouble = ArcSceneLib.Input.StrToDouble(xTxB.Text, ref x) && xTxB.Text != "";
+            bool isValidDouble = ArcSceneLib.Input.StrToDouble(xTxB.Text, out x) && xTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
-            isValidDouble = ArcSceneLib.Input.StrToDouble(yTxB.Text, ref y) && yTxB.Text != "";
+            isValidDouble = ArcSceneLib.Input.StrToDouble(yTxB.Text, out y) && yTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
-            isValidDouble = ArcSceneLib.Input.StrToDouble(zTxB.Text, ref z) && zTxB.Text != "";
+            isValidDouble = ArcSceneLib.Input.StrToDouble(zTxB.Text, out z) && zTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
-            isValidDouble = ArcSceneLib.Input.StrToDouble(dipAzimTxB.Text, ref dipDir) && dipAzimTxB.Text != "";
+            isValidDouble = ArcSceneLib.Input.StrToDouble(dipAzimTxB.Text, out dipDir) && dipAzimTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
-            isValidDouble = ArcSceneLib.Input.StrToDouble(dipTxB.Text, ref dip) && dipTxB.Text != "";
+            isValidDouble = ArcSceneLib.Input.StrToDouble(dipTxB.Text, out dip) && dipTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
-            isValidDouble = ArcSceneLib.Input.StrToDouble(aTxB.Text, ref a) && aTxB.Text != "";
+            isValidDouble = ArcSceneLib.Input.StrToDouble(aTxB.Text, out a) && aTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
-            isValidDouble = ArcSceneLib.Input.StrToDouble(bTxB.Text, ref b) && bTxB.Text != "";
+            isValidDouble = ArcSceneLib.Input.StrToDouble(bTxB.Text, out b) && bTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
-            isValidDouble = ArcSceneLib.Input.StrToDouble(cTxB.Text, ref c) && cTxB.Text != "";
+            isValidDouble = ArcSceneLib.Input.StrToDouble(cTxB.Text, out c) && cTxB.Text != "";
             if (!isValidDouble)
                 return false;
 
@@ -178,7 +178,7 @@ namespace Geo3DVisualization
                 fieldTypes.Add(ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDouble);
             }
 
-            ArcSceneLib.FeatPars.Attributes attributes = new ArcSceneLib.FeatPars.Attributes(ref fieldNames, ref fieldTypes, ref values, esriGeometryType.esriGeometryMultipatch, sR);
+            ArcSceneLib.FeatPars.Attributes attributes = new ArcSceneLib.FeatPars.Attributes(ref fieldNames, ref fieldTypes, ref values, esriGeometryType.esriGeometryMultiPatch, sR);
             return attributes;
         }
 

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using ESRI.ArcGIS.Desktop.AddIns;
-using ESRI.ArcGIS.ArcMapUI;
 namespace Geo3DVisualization
 {
     public class Geo3DBtn : ESRI.ArcGIS.Desktop.AddIns.Button

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using ArcSceneLib;
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.ArcScene;

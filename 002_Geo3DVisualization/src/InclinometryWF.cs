@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 using ESRI.ArcGIS.Geometry;
 
 namespace Geo3DVisualization

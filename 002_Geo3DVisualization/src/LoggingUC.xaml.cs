@@ -8,7 +8,7 @@ using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.ArcScene;
 using ESRI.ArcGIS.Geodatabase;
 using ArcSceneLib;
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 
 namespace Geo3DVisualization
 {

@@ -4,7 +4,7 @@ using ESRI.ArcGIS.ArcScene;
 using ESRI.ArcGIS.Geodatabase;
 using Geo3DVisualization;
 using ArcSceneLib;
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 using System.Windows.Controls;
 
 namespace Geo3DVisualization

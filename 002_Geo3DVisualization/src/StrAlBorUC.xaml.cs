@@ -162,15 +162,15 @@ namespace Geo3DVisualization
             int count = f.FieldCount;
             for (int i = 0; i < count; i++)
             {
-                this.borIdStrCmB.Items.Add(f.Field[i].Name);
-                this.distanceCmB.Items.Add(f.Field[i].Name);
-                this.dipAzimStrCmB.Items.Add(f.Field[i].Name);
-                this.dipStrCmB.Items.Add(f.Field[i].Name);
-                this.widthCmB.Items.Add(f.Field[i].Name);
-                this.heightCmB.Items.Add(f.Field[i].Name);
-                this.thicknessCmB.Items.Add(f.Field[i].Name);
-                this.shapeCmB.Items.Add(f.Field[i].Name);
-                this.labelCmB.Items.Add(f.Field[i].Name);
+                this.borIdStrCmB.Items.Add(f.get_Field(i).Name);
+                this.distanceCmB.Items.Add(f.get_Field(i).Name);
+                this.dipAzimStrCmB.Items.Add(f.get_Field(i).Name);
+                this.dipStrCmB.Items.Add(f.get_Field(i).Name);
+                this.widthCmB.Items.Add(f.get_Field(i).Name);
+                this.heightCmB.Items.Add(f.get_Field(i).Name);
+                this.thicknessCmB.Items.Add(f.get_Field(i).Name);
+                this.shapeCmB.Items.Add(f.get_Field(i).Name);
+                this.labelCmB.Items.Add(f.get_Field(i).Name);
             }
             SetStrCmbValue(ref f);
         }
@@ -181,16 +181,16 @@ namespace Geo3DVisualization
             int count = f.FieldCount;
             for (int i = 0; i < count; i++)
             {
-                this.borIdBorCmB.Items.Add(f.Field[i].Name);
-                this.xCmB.Items.Add(f.Field[i].Name);
-                this.yCmB.Items.Add(f.Field[i].Name);
-                this.zCmB.Items.Add(f.Field[i].Name);
-                this.dipAzimBorCmB.Items.Add(f.Field[i].Name);
-                this.dipBorCmB.Items.Add(f.Field[i].Name);
-                this.lengthCmB.Items.Add(f.Field[i].Name);
-                this.dipAzimInclCmB.Items.Add(f.Field[i].Name);
-                this.inclinCmB.Items.Add(f.Field[i].Name);
-                this.baseCmB.Items.Add(f.Field[i].Name);
+                this.borIdBorCmB.Items.Add(f.get_Field(i).Name);
+                this.xCmB.Items.Add(f.get_Field(i).Name);
+                this.yCmB.Items.Add(f.get_Field(i).Name);
+                this.zCmB.Items.Add(f.get_Field(i).Name);
+                this.dipAzimBorCmB.Items.Add(f.get_Field(i).Name);
+                this.dipBorCmB.Items.Add(f.get_Field(i).Name);
+                this.lengthCmB.Items.Add(f.get_Field(i).Name);
+                this.dipAzimInclCmB.Items.Add(f.get_Field(i).Name);
+                this.inclinCmB.Items.Add(f.get_Field(i).Name);
+                this.baseCmB.Items.Add(f.get_Field(i).Name);
             }
             SetBorCmbValue(ref f);
         }

@@ -6,7 +6,7 @@ using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Geodatabase;
 
 using ArcSceneLib;
-using ArcSceneLib.FeatPars;
+using static ArcSceneLib.FeatPars;
 
 namespace Geo3DVisualization
 {
@@ -128,35 +128,35 @@ namespace Geo3DVisualization
 		{
 			// Each box must be non-empty and numeric; the first failure stops the check, leaving
 			// later fields with their last values.
-			bool valid = Input.StrToDouble(xTxB.Text, ref x) && xTxB.Text != "";
+			bool valid = Input.StrToDouble(xTxB.Text, out x) && xTxB.Text != "";
 			if (!valid)
 				return false;
 
-			valid = Input.StrToDouble(yTxB.Text, ref y) && yTxB.Text != "";
+			valid = Input.StrToDouble(yTxB.Text, out y) && yTxB.Text != "";
 			if (!valid)
 				return false;
 
-			valid = Input.StrToDouble(zTxB.Text, ref z) && zTxB.Text != "";
+			valid = Input.StrToDouble(zTxB.Text, out z) && zTxB.Text != "";
 			if (!valid)
 				return false;
 
-			valid = Input.StrToDouble(dipAzimTxB.Text, ref dipDir) && dipAzimTxB.Text != "";
+			valid = Input.StrToDouble(dipAzimTxB.Text, out dipDir) && dipAzimTxB.Text != "";
 			if (!valid)
 				return false;
 
-			valid = Input.StrToDouble(dipTxB.Text, ref dip) && dipTxB.Text != "";
+			valid = Input.StrToDouble(dipTxB.Text, out dip) && dipTxB.Text != "";
 			if (!valid)
 				return false;
 
-			valid = Input.StrToDouble(widthTxB.Text, ref width) && widthTxB.Text != "";
+			valid = Input.StrToDouble(widthTxB.Text, out width) && widthTxB.Text != "";
 			if (!valid)
 				return false;
 
-			valid = Input.StrToDouble(heightTxB.Text, ref height) && heightTxB.Text != "";
+			valid = Input.StrToDouble(heightTxB.Text, out height) && heightTxB.Text != "";
 			if (!valid)
 				return false;
 
-			valid = Input.StrToDouble(thicknessTxB.Text, ref thickness) && thicknessTxB.Text != "";
+			valid = Input.StrToDouble(thicknessTxB.Text, out thickness) && thicknessTxB.Text != "";
 			if (!valid)
 				return false;
 
