@@ -206,8 +206,7 @@ namespace ArcSceneLib
 
         public static IWorkspaceFactory ExcelWorkspaceFactory()
         {
-            Type t = Type.GetTypeFromProgID("esriDataSourcesOleDB.ExcelWorkspaceFactory");
-            return (IWorkspaceFactory)Activator.CreateInstance(t);
+            return new ESRI.ArcGIS.DataSourcesOleDB.ExcelWorkspaceFactoryClass();
         }
 
         public class Check
@@ -240,7 +239,7 @@ namespace ArcSceneLib
                     if (!b)
                         return false;
                 }
-                Marshal.ReleaseComObject(cursor);
+                if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor);
                 return true;
             }
 
@@ -469,7 +468,7 @@ namespace ArcSceneLib
                 if (val < min)
                     min = val;
             }
-            Marshal.ReleaseComObject(c);
+            if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
             return min;
         }
 
@@ -574,7 +573,7 @@ namespace ArcSceneLib
                 return null;
             }
 
-            Marshal.ReleaseComObject(cursor);
+            if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor);
 
             return allDistinctValEnum;
         }

@@ -146,7 +146,7 @@ namespace ArcSceneLib
             }
             // The cursor is released only after a normal end. An exception inside the loop skips
             // this line.
-            Marshal.ReleaseComObject(c1);
+            if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
         }
 
         /****************** ------- structure ------- ******************/
@@ -159,7 +159,7 @@ namespace ArcSceneLib
             {
                 RowToStructure(ref row1, ref fN, ref fC, thicknessLimit, xAxisAzim, text3DPars);
             }
-            Marshal.ReleaseComObject(c1);
+            if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
         }
 
         /****************** ------- ellipsoid ------- ******************/
@@ -172,7 +172,7 @@ namespace ArcSceneLib
             {
                 RowToEllipsoid(ref row1, ref fN, ref fC, xAxisAzim, text3DPars);
             }
-            Marshal.ReleaseComObject(c1);
+            if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
         }
 
         /****************** ------- inclinometry ------- ******************/
@@ -205,7 +205,7 @@ namespace ArcSceneLib
             }
             finally
             {
-                Marshal.ReleaseComObject(cursor);
+                if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor);
             }
         }
         private static void TableToInclinometry(ref ICursor c, ref IFeatureClass fC, ref Input.FieldNames fN, double xAxisAzim, Text3DPars text3DPars)
@@ -333,7 +333,7 @@ namespace ArcSceneLib
             }
             // The cursor is released only on a normal end. An exception inside the loop skips this
             // line.
-            Marshal.ReleaseComObject(inclCur);
+            if (Marshal.IsComObject(inclCur)) Marshal.ReleaseComObject(inclCur);
             return row;
         }
         /// <summary>
@@ -423,7 +423,7 @@ namespace ArcSceneLib
 
                     ValToEllipsoid(ref curCoords, dipAngleFromX, dip, a, b, cVal, text3DPars, ref row1, ref fC);
                 }
-                Marshal.ReleaseComObject(c);
+                if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
             }
         }
 
@@ -466,7 +466,7 @@ namespace ArcSceneLib
 
                     ValToStructure(ref curCoords, dipAngleFromX, dip, width, height, thickness, thicknessLimit, isEllipse, text3DPars, ref row1, ref fC);
                 }
-                Marshal.ReleaseComObject(c);
+                if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
             }
         }
 
@@ -534,7 +534,7 @@ namespace ArcSceneLib
                 }
                 curve.CreateFeature(ref pointFC, ref lineFC);
                 curve.CreateLabel();
-                Marshal.ReleaseComObject(c);
+                if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
             }
         }
 
@@ -544,7 +544,7 @@ namespace ArcSceneLib
             ICursor borCur = SelectBorehole(ref borTable, borFN.boreholeId, boreholeId);
             IRow borRow = borCur.NextRow();
             Attributes attr = new Attributes(ref borRow, esriGeometryType.esriGeometryPolyline, sR);
-            Marshal.ReleaseComObject(borCur);
+            if (Marshal.IsComObject(borCur)) Marshal.ReleaseComObject(borCur);
             return attr;
         }
 
