@@ -34,7 +34,7 @@ namespace ESRI.ArcGIS.DataSourcesOleDB
                     while (reader.Read())
                     {
                         object[] row = new object[reader.FieldCount];
-                        reader.GetValues(row);
+                        for (int i = 0; i < row.Length; i++) row[i] = reader.GetValue(i);
                         rows.Add(row);
                     }
                     sheets[reader.Name] = rows;
