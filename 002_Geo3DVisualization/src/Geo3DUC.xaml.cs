@@ -64,11 +64,11 @@ namespace Geo3DVisualization
         private void coordSysBtn_Click(object sender, RoutedEventArgs e)
         {
             ESRI.ArcGIS.CatalogUI.ISpatialReferenceDialog spatialReferenceDialog = new ESRI.ArcGIS.CatalogUI.SpatialReferenceDialogClass();
-            // A cancelled dialog returns null and sR is left null, while the text box keeps the
-            // previous name; every tool dialog then receives that null.
-            sR = spatialReferenceDialog.DoModalCreate(false, false, false, 0);
-            if (sR != null)
-                coordSysTxB.Text = sR.Name;
+            // A cancelled dialog returns null; the current coordinate system and its name are kept.
+            ISpatialReference newSR = spatialReferenceDialog.DoModalCreate(false, false, false, 0);
+            if (newSR != null)
+                sR = newSR;
+            coordSysTxB.Text = sR.Name;
         }
 
         private void boreholeBtn_Click(object sender, RoutedEventArgs e)
