@@ -8,22 +8,6 @@ namespace ArcSceneLib.Tests
 {
     public class InputTests
     {
-        static Input.FieldNames BoreholeFieldNames(IFields f)
-        {
-            return new Input.FieldNames
-            {
-                boreholeId = Gui.FindFN(Gui.boreholeIdFN(), ref f),
-                x = Gui.FindFN(Gui.xFN(), ref f),
-                y = Gui.FindFN(Gui.yFN(), ref f),
-                z = Gui.FindFN(Gui.zFN(), ref f),
-                dipDir = Gui.FindFN(Gui.dipDirFN(), ref f),
-                dip = Gui.FindFN(Gui.dipFN(), ref f),
-                diameter = Gui.FindFN(Gui.diameterFN(), ref f),
-                length = Gui.FindFN(Gui.lengthFN(), ref f),
-                label = Gui.FindFN(Gui.labelFN(), ref f)
-            };
-        }
-
         static List<object> Column(ICursor cursor, string field)
         {
             List<object> values = new List<object>();
@@ -60,7 +44,7 @@ namespace ArcSceneLib.Tests
             foreach (string sheet in new[] { "Boreholes", "BadDip", "BadDipDir", "ZeroDiam", "TextX", "LongName" })
             {
                 ITable table = TestFiles.Table(sheet);
-                Input.FieldNames fN = BoreholeFieldNames(table.Fields);
+                Input.FieldNames fN = TestFiles.FieldNames(table);
                 bool ok = true;
                 int shown = MessageBoxes.Count(() => ok = Input.Check.CheckTable(ref table, ref fN));
                 Assert.True(ok == (sheet == "Boreholes"), sheet);

@@ -51,11 +51,12 @@ namespace ArcSceneLib.Tests
         }
 
         /// <summary>
-        /// The part types of each record of a multipatch .shp, checking its header's shape type.
+        /// Each record of a multipatch .shp: its part types and its points, checking the header's
+        /// shape type.
         /// </summary>
-        public static List<int[]> MultiPatchParts(string shpFullName)
+        public static List<MultiPatch> MultiPatches(string shpFullName)
         {
-            List<int[]> records = new List<int[]>();
+            List<MultiPatch> records = new List<MultiPatch>();
             using (BinaryReader r = new BinaryReader(File.OpenRead(LocalPath(shpFullName))))
             {
                 r.BaseStream.Seek(32, SeekOrigin.Begin);
@@ -63,17 +64,48 @@ namespace ArcSceneLib.Tests
                 r.BaseStream.Seek(100, SeekOrigin.Begin);
                 while (r.BaseStream.Position < r.BaseStream.Length)
                 {
-                    r.ReadBytes(8);
-                    long start = r.BaseStream.Position;
-                    r.ReadInt32();
-                    r.ReadBytes(32);
+                    r.ReadBytes(8 + 4 + 32);
                     int parts = r.ReadInt32(), points = r.ReadInt32();
                     r.ReadBytes(4 * parts);
-                    records.Add(Enumerable.Range(0, parts).Select(i => r.ReadInt32()).ToArray());
-                    r.BaseStream.Seek(start + 44 + 8 * parts + 16 * points + 16 + 8 * points, SeekOrigin.Begin);
+                    MultiPatch record = new MultiPatch { Parts = Enumerable.Range(0, parts).Select(i => r.ReadInt32()).ToArray() };
+                    double[][] xy = Enumerable.Range(0, points).Select(i => new[] { r.ReadDouble(), r.ReadDouble() }).ToArray();
+                    r.ReadBytes(16);
+                    record.Points = xy.Select(p => new[] { p[0], p[1], r.ReadDouble() }).ToArray();
+                    records.Add(record);
                 }
             }
             return records;
+        }
+
+        public class MultiPatch
+        {
+            public int[] Parts;
+            public double[][] Points;
+        }
+
+        public static List<int[]> MultiPatchParts(string shpFullName)
+        {
+            return MultiPatches(shpFullName).Select(m => m.Parts).ToList();
+        }
+
+        /// <summary>
+        /// Every role's field as the dialogs preset it with Gui.FindFN.
+        /// </summary>
+        public static Input.FieldNames FieldNames(ITable table)
+        {
+            IFields f = table.Fields;
+            return new Input.FieldNames
+            {
+                x = Gui.FindFN(Gui.xFN(), ref f), y = Gui.FindFN(Gui.yFN(), ref f), z = Gui.FindFN(Gui.zFN(), ref f),
+                dipDir = Gui.FindFN(Gui.dipDirFN(), ref f), dip = Gui.FindFN(Gui.dipFN(), ref f),
+                width = Gui.FindFN(Gui.widthFN(), ref f), height = Gui.FindFN(Gui.heightFN(), ref f),
+                thickness = Gui.FindFN(Gui.thicknessFN(), ref f), shape = Gui.FindFN(Gui.shapeFN(), ref f),
+                boreholeId = Gui.FindFN(Gui.boreholeIdFN(), ref f), diameter = Gui.FindFN(Gui.diameterFN(), ref f),
+                length = Gui.FindFN(Gui.lengthFN(), ref f), distance = Gui.FindFN(Gui.distanceFN(), ref f),
+                a = Gui.FindFN(Gui.aFN(), ref f), b = Gui.FindFN(Gui.bFN(), ref f), c = Gui.FindFN(Gui.cFN(), ref f),
+                label = Gui.FindFN(Gui.labelFN(), ref f), measurement = Gui.FindFN(Gui.measurementFN(), ref f),
+                baseDepth = Gui.FindFN(Gui.baseDepthFN(), ref f)
+            };
         }
 
         public static List<ILayer> Layers(ISxDocument doc)
