@@ -8,7 +8,6 @@ namespace ESRI.ArcGIS.Geometry
 {
     public enum esriGeometryType
     {
-        esriGeometryNull,
         esriGeometryPoint,
         esriGeometryPolyline,
         esriGeometryPath,
@@ -133,35 +132,49 @@ namespace ESRI.ArcGIS.Geometry
     }
 
     /// <summary>
-    /// A list of points with a geometry type; the base of strips, fans, rings and paths.
+    /// A list of points or parts with a geometry type, moved and rotated as a whole.
     /// </summary>
-    public abstract class PointCollectionBase : IPointCollection, IGeometry, IZAware, ITransform3D
+    public abstract class GeometryListBase<T> : IGeometry, IZAware, ITransform3D
     {
-        readonly List<IPoint> points = new List<IPoint>();
+        protected readonly List<T> items = new List<T>();
 
         public abstract esriGeometryType GeometryType { get; }
         public bool ZAware { get; set; }
-        public int PointCount { get { return points.Count; } }
-
-        public IPoint get_Point(int i)
-        {
-            return points[i];
-        }
-
-        public void AddPoint(IPoint point, ref object before, ref object after)
-        {
-            GeometryCollectionBase.CheckAppend(before, after);
-            points.Add(point);
-        }
 
         public void Move3D(double dx, double dy, double dz)
         {
-            foreach (IPoint p in points) ((ITransform3D)p).Move3D(dx, dy, dz);
+            foreach (T item in items) ((ITransform3D)item).Move3D(dx, dy, dz);
         }
 
         public void RotateVector3D(IVector3D axis, double angle)
         {
-            foreach (IPoint p in points) ((ITransform3D)p).RotateVector3D(axis, angle);
+            foreach (T item in items) ((ITransform3D)item).RotateVector3D(axis, angle);
+        }
+
+        // Type.Missing for both means append, the only form the callers use.
+        protected void Append(T item, object before, object after)
+        {
+            if (before != Type.Missing || after != Type.Missing)
+                throw new NotImplementedException("ESRI.ArcGIS.Geometry stand-in: only appending (Type.Missing) is supported");
+            items.Add(item);
+        }
+    }
+
+    /// <summary>
+    /// The base of strips, fans, rings and paths.
+    /// </summary>
+    public abstract class PointCollectionBase : GeometryListBase<IPoint>, IPointCollection
+    {
+        public int PointCount { get { return items.Count; } }
+
+        public IPoint get_Point(int i)
+        {
+            return items[i];
+        }
+
+        public void AddPoint(IPoint point, ref object before, ref object after)
+        {
+            Append(point, before, after);
         }
     }
 
@@ -195,42 +208,20 @@ namespace ESRI.ArcGIS.Geometry
     }
 
     /// <summary>
-    /// A list of parts with a geometry type; the base of multipatches and polylines.
+    /// The base of multipatches and polylines.
     /// </summary>
-    public abstract class GeometryCollectionBase : IGeometryCollection, IGeometry, IZAware, ITransform3D
+    public abstract class GeometryCollectionBase : GeometryListBase<IGeometry>, IGeometryCollection
     {
-        readonly List<IGeometry> parts = new List<IGeometry>();
-
-        public abstract esriGeometryType GeometryType { get; }
-        public bool ZAware { get; set; }
-        public int GeometryCount { get { return parts.Count; } }
+        public int GeometryCount { get { return items.Count; } }
 
         public IGeometry get_Geometry(int i)
         {
-            return parts[i];
+            return items[i];
         }
 
         public void AddGeometry(IGeometry geometry, ref object before, ref object after)
         {
-            CheckAppend(before, after);
-            parts.Add(geometry);
-        }
-
-        public void Move3D(double dx, double dy, double dz)
-        {
-            foreach (IGeometry g in parts) ((ITransform3D)g).Move3D(dx, dy, dz);
-        }
-
-        public void RotateVector3D(IVector3D axis, double angle)
-        {
-            foreach (IGeometry g in parts) ((ITransform3D)g).RotateVector3D(axis, angle);
-        }
-
-        // Type.Missing for both means append, the only form the callers use.
-        internal static void CheckAppend(object before, object after)
-        {
-            if (before != Type.Missing || after != Type.Missing)
-                throw new NotImplementedException("ESRI.ArcGIS.Geometry stand-in: only appending (Type.Missing) is supported");
+            Append(geometry, before, after);
         }
     }
 

@@ -105,8 +105,6 @@ namespace ESRI.ArcGIS.Analyst3D
 {
     public enum esriT3DRotationAxis
     {
-        esriT3DRotateAxisX,
-        esriT3DRotateAxisY,
         esriT3DRotateAxisZ
     }
 

@@ -1,9 +1,8 @@
 // Stand-in for Xceed.Wpf.Toolkit.DoubleUpDown (the Xceed WPF toolkit is not served here): a text
-// box that holds a double, kept between Minimum and Maximum, stepped by Increment with the arrow
-// keys, raising ValueChanged when the value changes.
+// box that holds a double, kept between Minimum and Maximum, raising ValueChanged when the value
+// changes. Increment is held; there are no spin buttons.
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.xceed.com/wpf/xaml/toolkit", "Xceed.Wpf.Toolkit")]
@@ -73,17 +72,6 @@ namespace Xceed.Wpf.Toolkit
             DoubleUpDown upDown = (DoubleUpDown)d;
             upDown.Text = e.NewValue == null ? "" : e.NewValue.ToString();
             upDown.RaiseEvent(new RoutedPropertyChangedEventArgs<object>(e.OldValue, e.NewValue, ValueChangedEvent));
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            if (e.Key == Key.Up || e.Key == Key.Down)
-            {
-                double step = e.Key == Key.Up ? Increment : -Increment;
-                Value = (Value ?? 0) + step;
-                e.Handled = true;
-            }
-            base.OnKeyDown(e);
         }
 
         protected override void OnLostFocus(RoutedEventArgs e)
