@@ -16,8 +16,6 @@ namespace ArcSceneLib.Tests
     /// </summary>
     public class TableToolTests
     {
-        static readonly double XAxisAzim = Geometry.DegToRad(172);
-        const int Strip = 0, Fan = 1, Ring = 5;
         readonly SxDocument doc = new SxDocument();
         readonly string dir = TestFiles.OutDir();
 
@@ -31,7 +29,7 @@ namespace ArcSceneLib.Tests
 
         string Shp(string name)
         {
-            return Output.AzimToName(dir + "\\" + name + ".shp", XAxisAzim);
+            return Output.AzimToName(dir + "\\" + name + ".shp", TestFiles.XAxisAzim);
         }
 
         FeatPars.Text3DPars Label()
@@ -46,7 +44,7 @@ namespace ArcSceneLib.Tests
             foreach (double[] s in segments)
             {
                 double step = Math.Min(distance, s[2]);
-                p = Geometry.SphericalToCartesian(p, step, Geometry.DegToRad(s[1]), Geometry.AngleFromX(Geometry.DegToRad(s[0]), XAxisAzim));
+                p = Geometry.SphericalToCartesian(p, step, Geometry.DegToRad(s[1]), Geometry.AngleFromX(Geometry.DegToRad(s[0]), TestFiles.XAxisAzim));
                 distance -= step;
             }
             return new[] { p.X, p.Y, p.Z };
@@ -77,9 +75,9 @@ namespace ArcSceneLib.Tests
         {
             Input.FieldNames fN;
             ITable table = CheckedTable("Boreholes", out fN);
-            Tools.InputToBoreholes(ref table, ref fN, Shp("boreholes"), null, XAxisAzim, Label(), doc);
+            Tools.InputToBoreholes(ref table, ref fN, Shp("boreholes"), null, TestFiles.XAxisAzim, Label(), doc);
 
-            Assert.Equal(new[] { new[] { Strip }, new[] { Strip }, new[] { Strip } }, TestFiles.MultiPatchParts(Shp("boreholes")));
+            Assert.Equal(new[] { new[] { TestFiles.Strip }, new[] { TestFiles.Strip }, new[] { TestFiles.Strip } }, TestFiles.MultiPatchParts(Shp("boreholes")));
             List<Dictionary<string, object>> rows = TestFiles.Dbf(Shp("boreholes"));
             Assert.Equal(new object[] { "B1", "B2", "B'3" }, rows.Select(r => r["BoreholeID"]));
             Assert.Equal(new object[] { 200.0, 150.0, 100.0 }, rows.Select(r => r["Diameter"]));
@@ -91,11 +89,11 @@ namespace ArcSceneLib.Tests
         {
             Input.FieldNames fN;
             ITable table = CheckedTable("Structures", out fN);
-            Tools.InputToStructures(ref table, ref fN, 0.5, Shp("structures"), null, XAxisAzim, Label(), doc);
+            Tools.InputToStructures(ref table, ref fN, 0.5, Shp("structures"), null, TestFiles.XAxisAzim, Label(), doc);
 
             List<TestFiles.MultiPatch> patches = TestFiles.MultiPatches(Shp("structures"));
             // A 100 mm ellipse stays a flat fan, a 2000 mm rectangle is a slab of two rings.
-            Assert.Equal(new[] { new[] { Fan }, new[] { Ring, Ring } }, patches.Select(p => p.Parts));
+            Assert.Equal(new[] { new[] { TestFiles.Fan }, new[] { TestFiles.Ring, TestFiles.Ring } }, patches.Select(p => p.Parts));
             AssertNear(new double[] { 10, 20, 5 }, patches[0].Points[0]);
             Assert.Equal(new object[] { "ellipse", "rectangle" }, TestFiles.Dbf(Shp("structures")).Select(r => r["Shape"]));
             Assert.Equal(new[] { "S1", "S2", "structures_172.shp" }, LayerNames());
@@ -106,7 +104,7 @@ namespace ArcSceneLib.Tests
         {
             Input.FieldNames fN;
             ITable table = CheckedTable("Ellipsoids", out fN);
-            Tools.InputToEllipsoids(ref table, ref fN, Shp("ellipsoids"), null, XAxisAzim, null, doc);
+            Tools.InputToEllipsoids(ref table, ref fN, Shp("ellipsoids"), null, TestFiles.XAxisAzim, null, doc);
 
             List<TestFiles.MultiPatch> patches = TestFiles.MultiPatches(Shp("ellipsoids"));
             Assert.Equal(2, patches.Count);
@@ -122,7 +120,7 @@ namespace ArcSceneLib.Tests
         {
             Input.FieldNames fN;
             ITable table = CheckedTable("Incl", out fN);
-            Tools.InputToInclinometry(ref table, ref fN, Shp("incl"), null, XAxisAzim, Label(), doc);
+            Tools.InputToInclinometry(ref table, ref fN, Shp("incl"), null, TestFiles.XAxisAzim, Label(), doc);
 
             Assert.Equal(new object[] { 10.0, 20.0, 35.0, 5.0, 15.0 }, TestFiles.Dbf(Shp("incl")).Select(r => r["Base"]));
             List<TestFiles.MultiPatch> segments = TestFiles.MultiPatches(Shp("incl"));
@@ -156,7 +154,7 @@ namespace ArcSceneLib.Tests
                 ITable bor = CheckedTable(withIncl ? "Incl" : "Boreholes", out borFN);
                 ITable str = CheckedTable("StrAlBor", out strFN);
                 string shp = Shp(withIncl ? "stralborincl" : "stralbor");
-                Tools.InputToStrAlBor(ref bor, ref str, ref borFN, ref strFN, 0.5, withIncl, shp, null, XAxisAzim, null, doc);
+                Tools.InputToStrAlBor(ref bor, ref str, ref borFN, ref strFN, 0.5, withIncl, shp, null, TestFiles.XAxisAzim, null, doc);
 
                 List<TestFiles.MultiPatch> patches = TestFiles.MultiPatches(shp);
                 double[] b1 = withIncl ? Along(B1, 25, B1Incl) : Along(B1, 25, new double[] { 90, 90, 30 });
@@ -174,7 +172,7 @@ namespace ArcSceneLib.Tests
             Input.FieldNames borFN, ellFN;
             ITable bor = CheckedTable("Incl", out borFN);
             ITable ell = CheckedTable("EllAlBor", out ellFN);
-            Tools.InputToEllAlBor(ref bor, ref ell, ref borFN, ref ellFN, true, Shp("ellalbor"), null, XAxisAzim, Label(), doc);
+            Tools.InputToEllAlBor(ref bor, ref ell, ref borFN, ref ellFN, true, Shp("ellalbor"), null, TestFiles.XAxisAzim, Label(), doc);
 
             List<TestFiles.MultiPatch> patches = TestFiles.MultiPatches(Shp("ellalbor"));
             AssertNear(Along(B1, 25, B1Incl), Mid(patches[0].Points[0], patches[0].Points[35]));
@@ -190,7 +188,7 @@ namespace ArcSceneLib.Tests
             ITable log = CheckedTable("Logs", out logFN);
             string name = Shp("log");
             string points = name.Insert(name.LastIndexOf('_'), "_point"), lines = name.Insert(name.LastIndexOf('_'), "_line");
-            Tools.InputToLoggingCurve(ref bor, ref log, ref borFN, ref logFN, 0.5, 0, false, points, lines, null, XAxisAzim, Label(), doc);
+            Tools.InputToLoggingCurve(ref bor, ref log, ref borFN, ref logFN, 0.5, 0, false, points, lines, null, TestFiles.XAxisAzim, Label(), doc);
 
             // B1 is vertical: each point lies (radius + (value - smallest) * scale) off its axis, at
             // its distance below the collar, in distance order.
@@ -216,7 +214,7 @@ namespace ArcSceneLib.Tests
         {
             ITable table = TestFiles.Table("EmptyDiam");
             Input.FieldNames fN = TestFiles.FieldNames(table);
-            Assert.Equal(0, MessageBoxes.Count(() => Tools.InputToBoreholes(ref table, ref fN, Shp("partial"), null, XAxisAzim, null, doc)));
+            Assert.Equal(0, MessageBoxes.Count(() => Tools.InputToBoreholes(ref table, ref fN, Shp("partial"), null, TestFiles.XAxisAzim, null, doc)));
 
             Assert.Equal(new object[] { "B1", "B'3" }, TestFiles.Dbf(Shp("partial")).Select(r => r["BoreholeID"]));
             Assert.Equal(new[] { "partial_172.shp" }, LayerNames());

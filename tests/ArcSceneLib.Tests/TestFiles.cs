@@ -16,6 +16,10 @@ namespace ArcSceneLib.Tests
     /// </summary>
     public static class TestFiles
     {
+        // The add-in's default x-axis azimuth, and the multipatch part types in a .shp.
+        public static readonly double XAxisAzim = Geometry.DegToRad(172);
+        public const int Strip = 0, Fan = 1, Ring = 5;
+
         public static string Sheet(string name)
         {
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data") + "\\geology.xls\\" + name + "$";
