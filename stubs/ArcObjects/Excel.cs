@@ -179,13 +179,19 @@ namespace ESRI.ArcGIS.CatalogUI
     }
 
     /// <summary>
-    /// Offers no other coordinate system: it returns null, as a cancelled dialog does.
+    /// A Windows Forms open-file dialog for a projection file (.prj); the spatial reference it
+    /// gives back is made from the file's WKT text. Cancelled, it gives null.
     /// </summary>
     public class SpatialReferenceDialogClass : ISpatialReferenceDialog
     {
         public ISpatialReference DoModalCreate(bool allowProjected, bool allowGeographic, bool allowUnknown, int parentWindow)
         {
-            return null;
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                dialog.Filter = "Projection files (*.prj)|*.prj";
+                if (dialog.ShowDialog() != DialogResult.OK) return null;
+                return new WktSpatialReference(File.ReadAllText(dialog.FileName));
+            }
         }
     }
 }

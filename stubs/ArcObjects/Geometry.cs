@@ -1,6 +1,7 @@
 // Stand-in for ArcObjects' ESRI.ArcGIS.Geometry (ArcGIS can't be had here): points, point
 // collections (triangle strips and fans, rings, paths), multipatches and polylines, with real 3D
-// moves and rotations, 3D vectors and the unknown coordinate system.
+// moves and rotations, 3D vectors, the unknown coordinate system and a coordinate system given as
+// the WKT text of a projection file.
 using System;
 using System.Collections.Generic;
 
@@ -76,6 +77,23 @@ namespace ESRI.ArcGIS.Geometry
     public class UnknownCoordinateSystemClass : ISpatialReference
     {
         public string Name { get { return "Unknown"; } }
+    }
+
+    /// <summary>
+    /// A coordinate system given as WKT, the text of a projection file (.prj); its name is the
+    /// WKT's first quoted name.
+    /// </summary>
+    public class WktSpatialReference : ISpatialReference
+    {
+        public WktSpatialReference(string wkt)
+        {
+            Wkt = wkt;
+            int start = wkt.IndexOf('"') + 1;
+            Name = wkt.Substring(start, wkt.IndexOf('"', start) - start);
+        }
+
+        public string Wkt { get; private set; }
+        public string Name { get; private set; }
     }
 
     public class Vector3DClass : IVector3D

@@ -1,8 +1,8 @@
 // Stand-in for ArcObjects' ESRI.ArcGIS.DataSourcesFile shapefile workspace (ArcGIS can't be had
 // here): a folder is a workspace and each feature class a shapefile (.shp, .shx, .dbf) written
-// anew on every Store. Points are written as PointZ and polylines as PolyLineZ with
-// NetTopologySuite.IO.Esri.Shapefile, which also writes every .dbf; multipatch records, which it
-// can't write, are written here.
+// anew on every Store, and a .prj beside it when its coordinate system is given as WKT. Points are
+// written as PointZ and polylines as PolyLineZ with NetTopologySuite.IO.Esri.Shapefile, which also
+// writes every .dbf; multipatch records, which it can't write, are written here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +62,9 @@ namespace ESRI.ArcGIS.DataSourcesFile
             if (File.Exists(path)) throw new IOException("Shapefile \"" + path + "\" already exists");
             ShapefileFeatureClass fC = new ShapefileFeatureClass(path, fields, shapeFieldName);
             fC.Write();
+            // A coordinate system given as WKT goes beside the shapefile as its .prj.
+            WktSpatialReference sR = fields.get_Field(fields.FindField(shapeFieldName)).GeometryDef.SpatialReference as WktSpatialReference;
+            if (sR != null) File.WriteAllText(Path.ChangeExtension(path, ".prj"), sR.Wkt);
             return fC;
         }
     }

@@ -85,6 +85,17 @@ namespace ArcSceneLib.Tests
         }
 
         [Fact]
+        public void BoreholesInAChosenCoordinateSystemGetItsWktAsPrjBesideTheShapefile()
+        {
+            const string wkt = "PROJCS[\"S-JTSK_Krovak_East_North\",UNIT[\"Meter\",1.0]]";
+            Input.FieldNames fN;
+            ITable table = CheckedTable("Boreholes", out fN);
+            Tools.InputToBoreholes(ref table, ref fN, Shp("boreholes"), new WktSpatialReference(wkt), TestFiles.XAxisAzim, Label(), doc);
+
+            Assert.Equal(wkt, System.IO.File.ReadAllText(System.IO.Path.ChangeExtension(TestFiles.LocalPath(Shp("boreholes")), ".prj")));
+        }
+
+        [Fact]
         public void StructuresAreEllipsesOrRectanglesAndSlabsFromTheLimit()
         {
             Input.FieldNames fN;
