@@ -28,18 +28,19 @@ namespace AddInHost
 
             foreach (XElement element in addIn.Element("Commands").Elements("Button"))
             {
+                string id = element.Attribute("id").Value;
                 string buttonClass = addIn.Attribute("namespace").Value + "." + element.Attribute("class").Value;
                 Button button = (Button)Activator.CreateInstance(library.GetType(buttonClass, true));
                 button.Update();
-                Console.WriteLine("button " + element.Attribute("id").Value + " enabled: " + button.Enabled);
+                Console.WriteLine("button " + id + " enabled: " + button.Enabled);
                 try
                 {
                     button.Click();
-                    Console.WriteLine("button " + element.Attribute("id").Value + " clicked: its window closed");
+                    Console.WriteLine("button " + id + " clicked: its window closed");
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("button " + element.Attribute("id").Value + " clicked: its window is Windows Forms hosting WPF and does not open here (" + e.GetType().Name + ": " + e.Message + ")");
+                    Console.WriteLine("button " + id + " clicked: its window is Windows Forms hosting WPF and does not open here (" + e.GetType().Name + ": " + e.Message + ")");
                 }
             }
 
