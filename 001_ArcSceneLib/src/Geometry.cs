@@ -94,11 +94,15 @@ namespace ArcSceneLib
 
         public static ESRIGeometry.IGeometry ConstructEllipsoid(double a, double b, double c, int lonStep, int latStep)
         {
-            ESRIGeometry.IPointCollection ptColl = new ESRIGeometry.TriangleStripClass();
+            ESRIGeometry.IGeometryCollection geomColl = new ESRIGeometry.MultiPatchClass();
+            ESRIGeometry.IPointCollection ptColl;
             ESRIGeometry.IPoint pt;
                         
             for (int lon = -180; lon < 180; lon = lon + lonStep)
             {
+                // Each longitude band is a strip of its own, so no triangle joins one band's north
+                // pole to the next band's south pole through the inside.
+                ptColl = new ESRIGeometry.TriangleStripClass();
                 for (int lat = -90; lat <= 90; lat = lat + latStep) // From S to N
                 {
                     pt = PointOnEllipsoid(a, b, c, DegToRad(lon), DegToRad(lat));
@@ -110,8 +114,9 @@ namespace ArcSceneLib
                         PointToColl(pt.X, pt.Y, pt.Z, ref ptColl);
                     }
                 }
+                geomColl.AddGeometry((ESRIGeometry.IGeometry)ptColl, ref MISSING, ref MISSING);
             }
-            return PointCollToGeometry(ptColl);
+            return (ESRIGeometry.IGeometry)geomColl;
         }
 
         public static ESRIGeometry.IGeometry ConstructRectangle(double w, double h)
