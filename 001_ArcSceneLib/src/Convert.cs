@@ -67,9 +67,8 @@ namespace ArcSceneLib
             try
             {
                 int fieldIdx = FieldIdx(ref row, fieldName);
-                // The result of TryParse is ignored, so a null or non-numeric value gives 0
-                // instead of an error; only a missing field throws.
-                Double.TryParse(row.get_Value(fieldIdx).ToString(), out doubleVal);
+                // A null or non-numeric value throws, like a missing field.
+                if (!Double.TryParse(row.get_Value(fieldIdx).ToString(), out doubleVal)) throw new FormatException();
             }
             catch
             {
@@ -90,8 +89,7 @@ namespace ArcSceneLib
             {
                 throw;
             }
-            // Zero counts as invalid as well as negatives, and because unparsable text reads as 0,
-            // it is rejected here too.
+            // Zero counts as invalid as well as negatives.
             if (doubleVal <= 0) throw new Exception("ArcSceneLib.Convert.ToDoublePos error: Values in field \"" + fieldName + "\" must be bigger than zero!");
             return doubleVal;
         }

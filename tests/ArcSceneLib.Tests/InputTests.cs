@@ -41,7 +41,7 @@ namespace ArcSceneLib.Tests
         [Fact]
         public void CheckTablePassesAGoodSheetAndStopsOnEachBadOne()
         {
-            foreach (string sheet in new[] { "Boreholes", "BadDip", "BadDipDir", "ZeroDiam", "TextX", "LongName" })
+            foreach (string sheet in new[] { "Boreholes", "BadDip", "BadDipDir", "ZeroDiam", "TextX", "EmptyX", "LongName" })
             {
                 ITable table = TestFiles.Table(sheet);
                 Input.FieldNames fN = TestFiles.FieldNames(table);
