@@ -201,7 +201,7 @@ namespace ArcSceneLib
                 catch {
                     diameter = 0;
                     length = 0;
-                    labelPars = null;
+                    this.labelPars = null;
                     set = false;
                 }
             }
@@ -228,7 +228,7 @@ namespace ArcSceneLib
                 catch {
                     diameter = 0;
                     length = 0;
-                    labelPars = null;
+                    this.labelPars = null;
                     set = false;
                 }
             }
@@ -383,7 +383,7 @@ namespace ArcSceneLib
                     this.thicknessLimit = 0;
                     // After a failed read the shape falls back to an ellipse with zero size.
                     isEllipse = true;
-                    labelPars = null;
+                    this.labelPars = null;
                     attr = null;
                     set = false;
                 }
@@ -413,7 +413,7 @@ namespace ArcSceneLib
                     thickness = 0;
                     this.thicknessLimit = 0;
                     isEllipse = true;
-                    labelPars = null;
+                    this.labelPars = null;
                     attr = null;
                     set = false;
                 }
@@ -554,7 +554,7 @@ namespace ArcSceneLib
                     a = 0;
                     b = 0;
                     c = 0;
-                    labelPars = null;
+                    this.labelPars = null;
                     attr = null;
                     set = false;
                 }
@@ -579,7 +579,7 @@ namespace ArcSceneLib
                     a = 0;
                     b = 0;
                     c = 0;
-                    labelPars = null;
+                    this.labelPars = null;
                     attr = null;
                     set = false;
                 }
