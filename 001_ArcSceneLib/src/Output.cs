@@ -86,7 +86,10 @@ namespace ArcSceneLib
                 feature.Shape = geometry;
                 feature.Store();
             }
-            catch { }
+            catch (Exception e)
+            {
+                throw new Exception(e.Message + " ArcSceneLib.Output.CreateFeature error: Cannot create a new feature.");
+            }
         }
         
         public static void CreateFeature(ref IFeatureClass fC, ref IGeometry geometry, ref IRow attributes)
@@ -103,7 +106,10 @@ namespace ArcSceneLib
                 // Stored again so the copied attribute values persist.
                 feature.Store();
             }
-            catch { }
+            catch (Exception e)
+            {
+                throw new Exception(e.Message + " ArcSceneLib.Output.CreateFeature error: Cannot create a new feature.");
+            }
         }
         public static void CreateFeature(ref IFeatureClass fC, ref IGeometry geometry, ref Attributes attributes)
         {
@@ -115,7 +121,10 @@ namespace ArcSceneLib
                 AddAttributes(ref feature, ref attributes);
                 feature.Store();
             }
-            catch { }
+            catch (Exception e)
+            {
+                throw new Exception(e.Message + " ArcSceneLib.Output.CreateFeature error: Cannot create a new feature.");
+            }
         }
         
         public static IFeatureClass CreateFC(string path, string name, IFields fields)
@@ -212,11 +221,12 @@ namespace ArcSceneLib
             {
                 feature.set_Value(fieldIndex, value);
             }
-            catch
+            catch (Exception e)
             {
                 // On failure the feature is stored with whatever values were already set, and the
-                // error is not passed on.
+                // error is shown.
                 feature.Store();
+                MessageBox.Show(e.Message + " ArcSceneLib.Output.SetValue error: field \"" + fieldName + "\" cannot be set!");
             }
 
         }   
