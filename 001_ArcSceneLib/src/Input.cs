@@ -231,15 +231,19 @@ namespace ArcSceneLib
                 // next NextRow call.
                 ICursor cursor = table.Search(null, true);
                 IRow row;
-                while ((row = cursor.NextRow()) != null)
+                try
                 {
-                    bool b = CheckValues(ref row, ref fN);
-                    // The early return skips the release below, so the cursor stays held until the
-                    // runtime frees it.
-                    if (!b)
-                        return false;
+                    while ((row = cursor.NextRow()) != null)
+                    {
+                        bool b = CheckValues(ref row, ref fN);
+                        if (!b)
+                            return false;
+                    }
                 }
-                if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor);
+                finally
+                {
+                    if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor);
+                }
                 return true;
             }
 
@@ -509,7 +513,8 @@ namespace ArcSceneLib
 
         public static ITable XlsTable(string fullName)
         {
-            // The spreadsheet file becomes the workspace and the file name becomes the table name.
+            // The full name is workbook\sheet, as the catalog dialog gives it: the spreadsheet file
+            // becomes the workspace and the sheet name after it the table name.
             return XlsTable(FileName(fullName), Path(fullName));
         }
 
@@ -572,8 +577,10 @@ namespace ArcSceneLib
                 MessageBox.Show(e.Message);
                 return null;
             }
-
-            if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor);
+            finally
+            {
+                if (Marshal.IsComObject(cursor)) Marshal.ReleaseComObject(cursor);
+            }
 
             return allDistinctValEnum;
         }

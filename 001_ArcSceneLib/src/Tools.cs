@@ -140,13 +140,17 @@ namespace ArcSceneLib
             // before the next call, and nothing keeps a reference to it afterwards.
             ICursor c1 = table.Search(null, true);
             IRow row1;
-            while ((row1 = c1.NextRow()) != null)
+            try
             {
-                RowToBorehole(ref row1, ref fN, ref fC, xAxisAzim, text3DPars);
+                while ((row1 = c1.NextRow()) != null)
+                {
+                    RowToBorehole(ref row1, ref fN, ref fC, xAxisAzim, text3DPars);
+                }
             }
-            // The cursor is released only after a normal end. An exception inside the loop skips
-            // this line.
-            if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
+            finally
+            {
+                if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
+            }
         }
 
         /****************** ------- structure ------- ******************/
@@ -155,11 +159,17 @@ namespace ArcSceneLib
         {
             ICursor c1 = table.Search(null, true);
             IRow row1;
-            while ((row1 = c1.NextRow()) != null)
+            try
             {
-                RowToStructure(ref row1, ref fN, ref fC, thicknessLimit, xAxisAzim, text3DPars);
+                while ((row1 = c1.NextRow()) != null)
+                {
+                    RowToStructure(ref row1, ref fN, ref fC, thicknessLimit, xAxisAzim, text3DPars);
+                }
             }
-            if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
+            finally
+            {
+                if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
+            }
         }
 
         /****************** ------- ellipsoid ------- ******************/
@@ -168,11 +178,17 @@ namespace ArcSceneLib
         {
             ICursor c1 = table.Search(null, true);
             IRow row1;
-            while ((row1 = c1.NextRow()) != null)
+            try
             {
-                RowToEllipsoid(ref row1, ref fN, ref fC, xAxisAzim, text3DPars);
+                while ((row1 = c1.NextRow()) != null)
+                {
+                    RowToEllipsoid(ref row1, ref fN, ref fC, xAxisAzim, text3DPars);
+                }
             }
-            if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
+            finally
+            {
+                if (Marshal.IsComObject(c1)) Marshal.ReleaseComObject(c1);
+            }
         }
 
         /****************** ------- inclinometry ------- ******************/
@@ -292,49 +308,53 @@ namespace ArcSceneLib
             // A null cursor means the query failed, and no rows means the id is not in the
             // borehole table. In both cases the borehole is skipped.
             if (inclCur == null) return null;
-            IRow inclRow = inclCur.NextRow();
-            if (inclRow == null) return null;
-            double length;
-
-            double endDepth = 0.0, diameter;
-            // The collar point comes from the first row only. Coordinates on later rows are not
-            // read.
-            IPoint startPt = Convert.ToPoint(ref inclRow, fN.x, fN.y, fN.z);
-            Inclination row = null;
-
-            // The diameter is taken from the first row. It is 0 when no diameter field is mapped.
-            if (fN.diameter != "")
+            try
             {
-                diameter = Convert.ToDiameter(ref inclRow, fN.diameter);
-                row = new Inclination(boreholeId, diameter);
-            }
-            else
-            {
-                row = new Inclination(boreholeId, 0.0);
-            }
-            while (inclRow != null)
-            {
-                InclSegment segment;
+                IRow inclRow = inclCur.NextRow();
+                if (inclRow == null) return null;
+                double length;
 
-                if (withIncl)
+                double endDepth = 0.0, diameter;
+                // The collar point comes from the first row only. Coordinates on later rows are not
+                // read.
+                IPoint startPt = Convert.ToPoint(ref inclRow, fN.x, fN.y, fN.z);
+                Inclination row = null;
+
+                // The diameter is taken from the first row. It is 0 when no diameter field is mapped.
+                if (fN.diameter != "")
                 {
-                    double startDepth = endDepth;
-                    segment = RowToInclSegment(ref startPt, startDepth, out endDepth, ref inclRow, ref fN, xAxisAzim);
+                    diameter = Convert.ToDiameter(ref inclRow, fN.diameter);
+                    row = new Inclination(boreholeId, diameter);
                 }
                 else
                 {
-                    length = Convert.ToDoublePos(ref inclRow, fN.length);
-                    segment = RowToInclSegment(ref startPt, length, ref inclRow, ref fN, xAxisAzim);
+                    row = new Inclination(boreholeId, 0.0);
                 }
-                // Segments are added in cursor order, which is also their order down the hole.
-                row.Add(ref segment);
-                startPt = segment.End();
-                inclRow = inclCur.NextRow();
+                while (inclRow != null)
+                {
+                    InclSegment segment;
+
+                    if (withIncl)
+                    {
+                        double startDepth = endDepth;
+                        segment = RowToInclSegment(ref startPt, startDepth, out endDepth, ref inclRow, ref fN, xAxisAzim);
+                    }
+                    else
+                    {
+                        length = Convert.ToDoublePos(ref inclRow, fN.length);
+                        segment = RowToInclSegment(ref startPt, length, ref inclRow, ref fN, xAxisAzim);
+                    }
+                    // Segments are added in cursor order, which is also their order down the hole.
+                    row.Add(ref segment);
+                    startPt = segment.End();
+                    inclRow = inclCur.NextRow();
+                }
+                return row;
             }
-            // The cursor is released only on a normal end. An exception inside the loop skips this
-            // line.
-            if (Marshal.IsComObject(inclCur)) Marshal.ReleaseComObject(inclCur);
-            return row;
+            finally
+            {
+                if (Marshal.IsComObject(inclCur)) Marshal.ReleaseComObject(inclCur);
+            }
         }
         /// <summary>
         /// cursor for filter in one borehole from borehole table
@@ -349,8 +369,9 @@ namespace ArcSceneLib
                 filter = Input.QueryFilter(boreholeIdFN + " = '" + SqlValue(boreholeId) + "'", null);
                 inclCur = table.Search(filter, true);
             }
-            catch
+            catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return null;
             }
             return inclCur;
@@ -368,8 +389,9 @@ namespace ArcSceneLib
                 filter = Input.QueryFilter(boreholeIdFN + " = '" + SqlValue(boreholeId) + "'", "ORDER BY " + orderByFN);
                 inclCur = table.Search(filter, true);
             }
-            catch
+            catch (Exception e)
             {
+                MessageBox.Show(e.Message);
                 return null;
             }
             return inclCur;
@@ -400,30 +422,37 @@ namespace ArcSceneLib
                 // Rows are not ordered here. Each item is placed by its own distance along the
                 // path, so the order of rows does not matter.
                 ICursor c = SelectBorehole(ref ellTable, ellFN.boreholeId, boreholeId);
+                if (c == null) continue;
                 IRow row1;
 
-                while ((row1 = c.NextRow()) != null)
+                try
                 {
-                    double distance = Convert.ToDoublePos(ref row1, ellFN.distance);
-                    // The distance is measured along the drill path from the collar, not as
-                    // straight depth.
-                    IPoint curCoords = borRow.CoordsByDist(distance);
+                    while ((row1 = c.NextRow()) != null)
+                    {
+                        double distance = Convert.ToDoublePos(ref row1, ellFN.distance);
+                        // The distance is measured along the drill path from the collar, not as
+                        // straight depth.
+                        IPoint curCoords = borRow.CoordsByDist(distance);
 
-                    double dipAngleFromX = Convert.ToAngleFromX(ref row1, ellFN.dipDir, xAxisAzim);
-                    double dip = Convert.ToDip(ref row1, ellFN.dip);
+                        double dipAngleFromX = Convert.ToAngleFromX(ref row1, ellFN.dipDir, xAxisAzim);
+                        double dip = Convert.ToDip(ref row1, ellFN.dip);
 
-                    double a = Convert.ToDoublePos(ref row1, ellFN.a);
-                    double b = Convert.ToDoublePos(ref row1, ellFN.b);
-                    double cVal = Convert.ToDoublePos(ref row1, ellFN.c);
+                        double a = Convert.ToDoublePos(ref row1, ellFN.a);
+                        double b = Convert.ToDoublePos(ref row1, ellFN.b);
+                        double cVal = Convert.ToDoublePos(ref row1, ellFN.c);
 
-                    bool label = text3DPars != null && ellFN.label != "";
-                    // The shared label text is set again for each row before that row's ellipsoid
-                    // is built.
-                    if (label) text3DPars.text = Convert.ToString(ref row1, ellFN.label);
+                        bool label = text3DPars != null && ellFN.label != "";
+                        // The shared label text is set again for each row before that row's ellipsoid
+                        // is built.
+                        if (label) text3DPars.text = Convert.ToString(ref row1, ellFN.label);
 
-                    ValToEllipsoid(ref curCoords, dipAngleFromX, dip, a, b, cVal, text3DPars, ref row1, ref fC);
+                        ValToEllipsoid(ref curCoords, dipAngleFromX, dip, a, b, cVal, text3DPars, ref row1, ref fC);
+                    }
                 }
-                if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
+                finally
+                {
+                    if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
+                }
             }
         }
 
@@ -442,31 +471,38 @@ namespace ArcSceneLib
                 // Only boreholes that made it into inclList are searched. Structures whose
                 // borehole failed to load are not drawn.
                 ICursor c = SelectBorehole(ref strTable, strFN.boreholeId, boreholeId);
+                if (c == null) continue;
                 IRow row1;
 
-                while ((row1 = c.NextRow()) != null)
+                try
                 {
-                    double distance = Convert.ToDoublePos(ref row1, strFN.distance);
-                    IPoint curCoords = borRow.CoordsByDist(distance);
+                    while ((row1 = c.NextRow()) != null)
+                    {
+                        double distance = Convert.ToDoublePos(ref row1, strFN.distance);
+                        IPoint curCoords = borRow.CoordsByDist(distance);
 
-                    double dipAngleFromX = Convert.ToAngleFromX(ref row1, strFN.dipDir, xAxisAzim);
-                    double dip = Convert.ToDip(ref row1, strFN.dip);
+                        double dipAngleFromX = Convert.ToAngleFromX(ref row1, strFN.dipDir, xAxisAzim);
+                        double dip = Convert.ToDip(ref row1, strFN.dip);
 
-                    double width = Convert.ToDoublePos(ref row1, strFN.width);
-                    double height = Convert.ToDoublePos(ref row1, strFN.height);
-                    // Thickness has its own conversion, unlike width and height. How thickness is
-                    // checked depends on Convert.ToThickness.
-                    double thickness = Convert.ToThickness(ref row1, strFN.thickness);
+                        double width = Convert.ToDoublePos(ref row1, strFN.width);
+                        double height = Convert.ToDoublePos(ref row1, strFN.height);
+                        // Thickness has its own conversion, unlike width and height. How thickness is
+                        // checked depends on Convert.ToThickness.
+                        double thickness = Convert.ToThickness(ref row1, strFN.thickness);
 
-                    // The shape field decides whether the outline is an ellipse or not.
-                    bool isEllipse = Convert.ToIsEllipse(ref row1, strFN.shape);
+                        // The shape field decides whether the outline is an ellipse or not.
+                        bool isEllipse = Convert.ToIsEllipse(ref row1, strFN.shape);
 
-                    bool label = text3DPars != null && strFN.label != "";
-                    if (label) text3DPars.text = Convert.ToString(ref row1, strFN.label);
+                        bool label = text3DPars != null && strFN.label != "";
+                        if (label) text3DPars.text = Convert.ToString(ref row1, strFN.label);
 
-                    ValToStructure(ref curCoords, dipAngleFromX, dip, width, height, thickness, thicknessLimit, isEllipse, text3DPars, ref row1, ref fC);
+                        ValToStructure(ref curCoords, dipAngleFromX, dip, width, height, thickness, thicknessLimit, isEllipse, text3DPars, ref row1, ref fC);
+                    }
                 }
-                if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
+                finally
+                {
+                    if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
+                }
             }
         }
 
@@ -500,41 +536,48 @@ namespace ArcSceneLib
                 // Ordering by distance makes the points, and the line built from them, follow the
                 // hole downwards.
                 ICursor c = SelectBorehole(ref logTable, logFN.boreholeId, boreholeId, logFN.distance);
+                if (c == null) continue;
                 IRow row1;
 
-                while ((row1 = c.NextRow()) != null)
+                try
                 {
-                    // The curve is created from the first log row, which also supplies the label
-                    // text.
-                    if (curve == null)
+                    while ((row1 = c.NextRow()) != null)
                     {
-                        bool label = text3DPars != null && logFN.label != "";
-                        if (label) text3DPars.text = Convert.ToString(ref row1, logFN.label);
-                        // Every point and line of this curve carries the attributes of the
-                        // matching borehole row.
-                        curve = new LogCurve(boreholeId, scale, text3DPars, boreholeLineAttr);
+                        // The curve is created from the first log row, which also supplies the label
+                        // text.
+                        if (curve == null)
+                        {
+                            bool label = text3DPars != null && logFN.label != "";
+                            if (label) text3DPars.text = Convert.ToString(ref row1, logFN.label);
+                            // Every point and line of this curve carries the attributes of the
+                            // matching borehole row.
+                            curve = new LogCurve(boreholeId, scale, text3DPars, boreholeLineAttr);
+                        }
+                        double distance = Convert.ToDoublePos(ref row1, logFN.distance);
+                        double measurement = Convert.ToDouble(ref row1, logFN.measurement);
+
+                        // distance is passed by reference, and its value after the call is used as the
+                        // along-axis coordinate below.
+                        inclSeg = borRow.InclSegByDist(ref distance);
+                        // In local segment coordinates x runs along the axis, and the offset is split
+                        // into y and z by logCurveAngle in radians. For example, radius 0.1,
+                        // measurement 15, minimum 10 and scale 0.1 give an offset of 0.6; at angle 0
+                        // this is y = 0 and z = 0.6.
+                        IPoint curCoords = Geometry.ConstructPoint3D(distance, (diameter + (measurement - minVal) * scale) * Math.Sin(logCurveAngle), (diameter + (measurement - minVal) * scale) * Math.Cos(logCurveAngle));
+
+                        // Moves the local point to the segment's start and rotates it by the segment's
+                        // orientation to give scene coordinates.
+                        Geometry.TransformPoint(ref curCoords, inclSeg.start, inclSeg.dipAngleFromX, inclSeg.dip);
+
+                        curve.AddPoint(curCoords, measurement, ref row1, sR);
                     }
-                    double distance = Convert.ToDoublePos(ref row1, logFN.distance);
-                    double measurement = Convert.ToDouble(ref row1, logFN.measurement);
-
-                    // distance is passed by reference, and its value after the call is used as the
-                    // along-axis coordinate below.
-                    inclSeg = borRow.InclSegByDist(ref distance);
-                    // In local segment coordinates x runs along the axis, and the offset is split
-                    // into y and z by logCurveAngle in radians. For example, radius 0.1,
-                    // measurement 15, minimum 10 and scale 0.1 give an offset of 0.6; at angle 0
-                    // this is y = 0 and z = 0.6.
-                    IPoint curCoords = Geometry.ConstructPoint3D(distance, (diameter + (measurement - minVal) * scale) * Math.Sin(logCurveAngle), (diameter + (measurement - minVal) * scale) * Math.Cos(logCurveAngle));
-
-                    // Moves the local point to the segment's start and rotates it by the segment's
-                    // orientation to give scene coordinates.
-                    Geometry.TransformPoint(ref curCoords, inclSeg.start, inclSeg.dipAngleFromX, inclSeg.dip);
-
-                    curve.AddPoint(curCoords, measurement, ref row1, sR);
+                    curve.CreateFeature(ref pointFC, ref lineFC);
+                    curve.CreateLabel();
                 }
-                curve.CreateFeature(ref pointFC, ref lineFC);
-                curve.CreateLabel();
-                if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
+                finally
+                {
+                    if (Marshal.IsComObject(c)) Marshal.ReleaseComObject(c);
+                }
             }
         }
 
