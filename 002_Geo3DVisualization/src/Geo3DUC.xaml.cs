@@ -48,11 +48,11 @@ namespace Geo3DVisualization
         /// </summary>
         private Text3DPars CreateText3DPars()
         {
-            double textSize = (double)(labelSizeUpDown.Value.Value);
-            int red = (int)(labelRedUpDown.Value.Value);
-            int green = (int)(labelGreenUpDown.Value.Value);
-            int blue = (int)(labelBlueUpDown.Value.Value);
-            int alpha = (int)labelTransparencyUpDown.Value.Value;
+            double textSize = (double)(labelSizeUpDown.Value.GetValueOrDefault());
+            int red = (int)(labelRedUpDown.Value.GetValueOrDefault());
+            int green = (int)(labelGreenUpDown.Value.GetValueOrDefault());
+            int blue = (int)(labelBlueUpDown.Value.GetValueOrDefault());
+            int alpha = (int)labelTransparencyUpDown.Value.GetValueOrDefault();
             // The transparency control counts up from opaque, so it is inverted into alpha:
             // transparency 0 gives alpha 255, transparency 200 gives alpha 55.
             alpha = 255 - alpha;

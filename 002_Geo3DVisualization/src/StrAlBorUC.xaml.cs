@@ -137,9 +137,9 @@ namespace Geo3DVisualization
             string output = ArcSceneLib.Output.AzimToName(outputTxB.Text, xAxisAzim);
 
             // The spin box is in millimetres and the limit is passed on in table units, so a value
-            // of 25 mm becomes 0.025; a null Value would throw on the cast, Minimum keeps it from
-            // going negative.
-            double limit = (double)thicknessLimitUpDown.Value / 1000;
+            // of 25 mm becomes 0.025; a cleared box reads as 0, Minimum keeps it from going
+            // negative.
+            double limit = thicknessLimitUpDown.Value.GetValueOrDefault() / 1000;
 
             ArcSceneLib.Tools.InputToStrAlBor(ref b, ref s, ref borNames, ref strNames, limit, (bool)inclinChB.IsChecked, output, sR, xAxisAzim, te, ArcScene.Document);
 

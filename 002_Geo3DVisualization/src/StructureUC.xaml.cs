@@ -81,9 +81,9 @@ namespace Geo3DVisualization
 
 			//---------- convert mm to m ---------
 			thickness = thickness / 1000.0;
-			// Spinner value in mm, converted to metres like thickness; Value is never null here
-			// only because the XAML starts it at 0, so clearing the box would throw.
-			thicknessLimit = thicknessLimitUpDown.Value.Value / 1000.0;
+			// Spinner value in mm, converted to metres like thickness; a cleared box reads as 0,
+			// the value the XAML starts it at.
+			thicknessLimit = thicknessLimitUpDown.Value.GetValueOrDefault() / 1000.0;
 
 			//---------- get shape -----------
 			if (shapeCmB.Text == ellipse)

@@ -80,8 +80,9 @@ namespace Geo3DVisualization {
             // derived name.
             string shpFullName = Output.AzimToName(outputTxB.Text, xAxisAzim);
             // The up-down is in millimetres and the value is passed on in metres, e.g. 25 mm gives
-            // 0.025. Its minimum is 0, and the XAML gives it a starting value of 0.
-            double tkLim = (double)thicknessLimitUpDown.Value / 1000;
+            // 0.025. Its minimum is 0, and the XAML gives it a starting value of 0, which a cleared
+            // box also reads as.
+            double tkLim = thicknessLimitUpDown.Value.GetValueOrDefault() / 1000;
             Tools.InputToStructures(ref tab, ref fieldNames, tkLim, shpFullName, sR, xAxisAzim, TmpText3DPars, ArcScene.Document);
         }
         #endregion
