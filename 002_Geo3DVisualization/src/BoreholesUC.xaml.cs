@@ -44,9 +44,11 @@ namespace Geo3DVisualization
 
         private void inputBtn_Click(object sender, RoutedEventArgs e)
         {
-            // If the dialog returns an empty path, GetXlsFields returns null and the combo boxes
-            // and output path stay as they were.
-            inputTxb.Text = ESRIGxDialog.GetPath("Input xls Table", new GxFilterTablesClass());
+            // A cancelled dialog returns an empty path; the table chosen before, the combo boxes
+            // and the output path then stay as they were.
+            string path = ESRIGxDialog.GetPath("Input xls Table", new GxFilterTablesClass());
+            if (path == "")  return;
+            inputTxb.Text = path;
 
             IFields f = GetXlsFields(inputTxb.Text);
             if (f == null)  return;

@@ -34,10 +34,12 @@ namespace Geo3DVisualization
 
         private void inputEllBtn_Click(object sender, RoutedEventArgs e)
         {
-            // GetPath returns "" when the dialog is cancelled, so the text box is cleared and
-            // GetXlsFields below stops before filling any combo box.
-            this.inputEllTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath(
+            // GetPath returns "" when the dialog is cancelled, and then the table chosen before
+            // stays with its combo boxes.
+            string path = BrowseDialogs.ESRIGxDialog.GetPath(
                 "Input Ellipsoids xls Table", new GxFilterTablesClass());
+            if (path == "") return;
+            this.inputEllTxb.Text = path;
             var f = GetXlsFields(this.inputEllTxb.Text);
             if (f == null) return;
             FillEllComboBoxes(f);
@@ -49,8 +51,10 @@ namespace Geo3DVisualization
 
         private void inputBorBtn_Click(object sender, RoutedEventArgs e)
         {
-            this.inputBorTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath(
+            string path = BrowseDialogs.ESRIGxDialog.GetPath(
                 "Input Boreholes xls Table", new GxFilterTablesClass());
+            if (path == "") return;
+            this.inputBorTxb.Text = path;
             var f = GetXlsFields(this.inputBorTxb.Text);
             if (f == null) return;
 

@@ -34,9 +34,11 @@ namespace Geo3DVisualization
 
         private void inputBtn_Click(object sender, RoutedEventArgs e)
         {
-            // A cancelled dialog leaves the path empty, and GetXlsFields then returns null so the
-            // combo boxes keep their old items.
-            inputTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath("Input xls Table", new GxFilterTablesClass());
+            // A cancelled dialog gives an empty path, and the text box and combo boxes then keep
+            // the table chosen before.
+            string path = BrowseDialogs.ESRIGxDialog.GetPath("Input xls Table", new GxFilterTablesClass());
+            if (path == "") return;
+            inputTxb.Text = path;
             IFields fields = GetXlsFields(inputTxb.Text);
             if (fields == null)
                 return;

@@ -43,9 +43,11 @@ namespace Geo3DVisualization
 
         private void inputLogBtn_Click(object sender, RoutedEventArgs e)
         {
-            // A cancelled dialog can leave the text box empty, which GetXlsFields turns into a
-            // null field list and an early return.
-            this.inputLogTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath("Input Logging xls Table", new ESRI.ArcGIS.Catalog.GxFilterTablesClass());
+            // A cancelled dialog gives an empty path, and the text box and combo boxes then keep
+            // the table chosen before.
+            string path = BrowseDialogs.ESRIGxDialog.GetPath("Input Logging xls Table", new ESRI.ArcGIS.Catalog.GxFilterTablesClass());
+            if (path == "") return;
+            this.inputLogTxb.Text = path;
 
             IFields f = this.GetXlsFields(this.inputLogTxb.Text);
 
@@ -61,7 +63,9 @@ namespace Geo3DVisualization
 
         private void inputBorBtn_Click(object sender, RoutedEventArgs e)
         {
-            this.inputBorTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath("Input Boreholes xls Table", new ESRI.ArcGIS.Catalog.GxFilterTablesClass());
+            string path = BrowseDialogs.ESRIGxDialog.GetPath("Input Boreholes xls Table", new ESRI.ArcGIS.Catalog.GxFilterTablesClass());
+            if (path == "") return;
+            this.inputBorTxb.Text = path;
 
             IFields f = this.GetXlsFields(this.inputBorTxb.Text);
 

@@ -36,7 +36,9 @@ namespace Geo3DVisualization
 
         private void inputStrBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            inputStrTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath("Input Structures xls Table", new GxFilterTablesClass());
+            string path = BrowseDialogs.ESRIGxDialog.GetPath("Input Structures xls Table", new GxFilterTablesClass());
+            if (path == "") return;
+            inputStrTxb.Text = path;
             IFields f = GetXlsFields(inputStrTxb.Text);
             // Cancelling the dialog leaves an empty path, and then the combo boxes and output path
             // keep their previous contents.
@@ -50,7 +52,9 @@ namespace Geo3DVisualization
 
         private void inputBorBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            inputBorTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath("Input Boreholes xls Table", new GxFilterTablesClass());
+            string path = BrowseDialogs.ESRIGxDialog.GetPath("Input Boreholes xls Table", new GxFilterTablesClass());
+            if (path == "") return;
+            inputBorTxb.Text = path;
             IFields f = GetXlsFields(inputBorTxb.Text);
             if (f == null) return;
             FillBorComboBoxes(f);

@@ -34,9 +34,11 @@ namespace Geo3DVisualization {
 
         #region GUI
         private void inputBtn_Click(object sender, RoutedEventArgs e) {
-            // The text box is overwritten even when the dialog gives an empty path, which then
-            // leaves the combo boxes unchanged.
-            inputTxb.Text = BrowseDialogs.ESRIGxDialog.GetPath("Input xls Table", new GxFilterTablesClass());
+            // A cancelled dialog gives an empty path, and the text box and combo boxes then keep
+            // the table chosen before.
+            string path = BrowseDialogs.ESRIGxDialog.GetPath("Input xls Table", new GxFilterTablesClass());
+            if (path == "") return;
+            inputTxb.Text = path;
             IFields f = GetXlsFields(inputTxb.Text);
             if (f == null)
                 return;
