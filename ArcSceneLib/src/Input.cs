@@ -196,9 +196,9 @@ namespace ArcSceneLib
             }
         }
 
-        public static bool CompStr(string str1, string srt2)
+        public static bool CompStr(string str1, string str2)
         {
-            if (String.Compare(str1, srt2, true) == 0)
+            if (String.Compare(str1, str2, true) == 0)
                 return true;
             else
                 return false;

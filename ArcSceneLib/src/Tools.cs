@@ -46,23 +46,23 @@ namespace ArcSceneLib
         {
             // Every dimension, the ellipse flag and the thickness limit are passed through
             // unchanged, so their checks belong to StructurePars.
-            StructurePars bP = new StructurePars(ref point, dipAngleFromX, dip, width, height, thickness, thicknessLimit, isEllipse, text3DPars);
-            if (!bP.set) return;
+            StructurePars sP = new StructurePars(ref point, dipAngleFromX, dip, width, height, thickness, thicknessLimit, isEllipse, text3DPars);
+            if (!sP.set) return;
 
-            IGeometry structure = bP.CreateGeometry();
+            IGeometry structure = sP.CreateGeometry();
             Output.CreateFeature(ref fC, ref structure, ref row);
-            bP.CreateLabel();
+            sP.CreateLabel();
         }
         public static void ValToStructure(ref IPoint point, double dipAngleFromX, double dip, double width, double height, double thickness,
             double thicknessLimit, bool isEllipse,
             Text3DPars text3DPars, ref Attributes attr, ref IFeatureClass fC)
         {
-            StructurePars bP = new StructurePars(ref point, dipAngleFromX, dip, width, height, thickness, thicknessLimit, isEllipse, text3DPars);
-            if (!bP.set) return;
+            StructurePars sP = new StructurePars(ref point, dipAngleFromX, dip, width, height, thickness, thicknessLimit, isEllipse, text3DPars);
+            if (!sP.set) return;
             
-            IGeometry structure = bP.CreateGeometry();
+            IGeometry structure = sP.CreateGeometry();
             Output.CreateFeature(ref fC, ref structure, ref attr);
-            bP.CreateLabel();
+            sP.CreateLabel();
         }
 
         /****************** ------- ellipsoid ------- ******************/
@@ -109,12 +109,12 @@ namespace ArcSceneLib
         /*** (obj 3) from row ***/
         public static void RowToStructure(ref IRow row, ref Input.FieldNames fN, ref IFeatureClass fC, double thicknessLimit, double xAxisAzim, Text3DPars text3DPars)
         {
-            StructurePars bP = new StructurePars(ref row, ref fN, thicknessLimit, xAxisAzim, text3DPars);
-            if (!bP.set) return;
+            StructurePars sP = new StructurePars(ref row, ref fN, thicknessLimit, xAxisAzim, text3DPars);
+            if (!sP.set) return;
 
-            IGeometry structure = bP.CreateGeometry();
+            IGeometry structure = sP.CreateGeometry();
             Output.CreateFeature(ref fC, ref structure, ref row);
-            bP.CreateLabel();
+            sP.CreateLabel();
         }
 
         /****************** ------- ellipsoid ------- ******************/
@@ -231,7 +231,7 @@ namespace ArcSceneLib
             double startDepth, diameter = 0.0, endDepth = 0.0;
             IRow row = c.NextRow();
             IPoint startPt = Convert.ToPoint(ref row, fN.x, fN.y, fN.z);
-            InclSegment i = null;
+            InclSegment segment = null;
 
             BoreholePars bP;
             // The label text is read from the first row only and stays the same for the whole
@@ -243,21 +243,21 @@ namespace ArcSceneLib
             while (row != null)
             {
                 startDepth = endDepth;
-                i = RowToInclSegment(ref startPt, startDepth, out endDepth, ref row, ref fN, xAxisAzim);
+                segment = RowToInclSegment(ref startPt, startDepth, out endDepth, ref row, ref fN, xAxisAzim);
                 diameter = Convert.ToDiameter(ref row, fN.diameter);
                 // null is passed as the label parameters so that single segments get no label. The
                 // one label is added after the loop.
-                ValToBorehole(ref startPt, i.dipAngleFromX, i.dip, diameter, i.length, null, ref row, ref fC);
+                ValToBorehole(ref startPt, segment.dipAngleFromX, segment.dip, diameter, segment.length, null, ref row, ref fC);
                 // The next segment starts where this one ends, which chains the segments into one
                 // continuous path.
-                startPt = i.End();
+                startPt = segment.End();
                 row = c.NextRow();
             }
-            if (label && fN.label != "" && i != null)
+            if (label && fN.label != "" && segment != null)
             {
                 // This is a zero-length borehole at the end point of the last segment. It is used
                 // only to place the label at the bottom of the hole.
-                bP = new BoreholePars(ref startPt, i.dipAngleFromX, i.dip, diameter, 0.0, text3DPars);
+                bP = new BoreholePars(ref startPt, segment.dipAngleFromX, segment.dip, diameter, 0.0, text3DPars);
                 bP.CreateLabel();
             }
         }
@@ -289,10 +289,10 @@ namespace ArcSceneLib
             List<Inclination> inclList = new List<Inclination>();
             while (boreholeIds.MoveNext())
             {
-                Inclination i = TableToIncl(ref borTable, ref borFN, boreholeIds.Current.ToString(), xAxisAzim, withIncl);
+                Inclination incl = TableToIncl(ref borTable, ref borFN, boreholeIds.Current.ToString(), xAxisAzim, withIncl);
                 // Ids whose borehole cannot be selected or has no rows give null and are left out
                 // of the list.
-                if (i != null) inclList.Add(TableToIncl(ref borTable, ref borFN, boreholeIds.Current.ToString(), xAxisAzim, withIncl));
+                if (incl != null) inclList.Add(incl);
             }
             return inclList;
         }
@@ -318,17 +318,17 @@ namespace ArcSceneLib
                 // The collar point comes from the first row only. Coordinates on later rows are not
                 // read.
                 IPoint startPt = Convert.ToPoint(ref inclRow, fN.x, fN.y, fN.z);
-                Inclination row = null;
+                Inclination incl = null;
 
                 // The diameter is taken from the first row. It is 0 when no diameter field is mapped.
                 if (fN.diameter != "")
                 {
                     diameter = Convert.ToDiameter(ref inclRow, fN.diameter);
-                    row = new Inclination(boreholeId, diameter);
+                    incl = new Inclination(boreholeId, diameter);
                 }
                 else
                 {
-                    row = new Inclination(boreholeId, 0.0);
+                    incl = new Inclination(boreholeId, 0.0);
                 }
                 while (inclRow != null)
                 {
@@ -345,11 +345,11 @@ namespace ArcSceneLib
                         segment = RowToInclSegment(ref startPt, length, ref inclRow, ref fN, xAxisAzim);
                     }
                     // Segments are added in cursor order, which is also their order down the hole.
-                    row.Add(ref segment);
+                    incl.Add(ref segment);
                     startPt = segment.End();
                     inclRow = inclCur.NextRow();
                 }
-                return row;
+                return incl;
             }
             finally
             {
@@ -414,11 +414,11 @@ namespace ArcSceneLib
             ref ITable ellTable, ref Input.FieldNames ellFN,
             ref IFeatureClass fC, double xAxisAzim, Text3DPars text3DPars)
         {
-            Inclination borRow = null;
+            Inclination incl = null;
             for (int x = 0; x < inclList.Count; x++)
             {
-                borRow = inclList[x];
-                string boreholeId = borRow.id;
+                incl = inclList[x];
+                string boreholeId = incl.id;
                 // Rows are not ordered here. Each item is placed by its own distance along the
                 // path, so the order of rows does not matter.
                 ICursor c = SelectBorehole(ref ellTable, ellFN.boreholeId, boreholeId);
@@ -432,7 +432,7 @@ namespace ArcSceneLib
                         double distance = Convert.ToDoublePos(ref row1, ellFN.distance);
                         // The distance is measured along the drill path from the collar, not as
                         // straight depth.
-                        IPoint curCoords = borRow.CoordsByDist(distance);
+                        IPoint curCoords = incl.CoordsByDist(distance);
 
                         double dipAngleFromX = Convert.ToAngleFromX(ref row1, ellFN.dipDir, xAxisAzim);
                         double dip = Convert.ToDip(ref row1, ellFN.dip);
@@ -463,11 +463,11 @@ namespace ArcSceneLib
             ref ITable strTable, ref Input.FieldNames strFN,
             ref IFeatureClass fC, double thicknessLimit, double xAxisAzim, Text3DPars text3DPars)
         {
-            Inclination borRow = null;
+            Inclination incl = null;
             for (int x = 0; x < inclList.Count; x++)
             {
-                borRow = inclList[x];
-                string boreholeId = borRow.id;
+                incl = inclList[x];
+                string boreholeId = incl.id;
                 // Only boreholes that made it into inclList are searched. Structures whose
                 // borehole failed to load are not drawn.
                 ICursor c = SelectBorehole(ref strTable, strFN.boreholeId, boreholeId);
@@ -479,7 +479,7 @@ namespace ArcSceneLib
                     while ((row1 = c.NextRow()) != null)
                     {
                         double distance = Convert.ToDoublePos(ref row1, strFN.distance);
-                        IPoint curCoords = borRow.CoordsByDist(distance);
+                        IPoint curCoords = incl.CoordsByDist(distance);
 
                         double dipAngleFromX = Convert.ToAngleFromX(ref row1, strFN.dipDir, xAxisAzim);
                         double dip = Convert.ToDip(ref row1, strFN.dip);
@@ -515,16 +515,16 @@ namespace ArcSceneLib
             ref IFeatureClass pointFC, ref IFeatureClass lineFC,
             double scale, double logCurveAngle, ISpatialReference sR, Text3DPars text3DPars)
         {
-            Inclination borRow = null;
+            Inclination incl = null;
             InclSegment inclSeg = null;
             LogCurve curve;
             for (int x = 0; x < inclList.Count; x++)
             {
-                borRow = inclList[x];
-                string boreholeId = borRow.id;
+                incl = inclList[x];
+                string boreholeId = incl.id;
                 // Half the diameter is the radius, so the curve starts at the borehole wall and
                 // not on its axis.
-                double diameter = borRow.diameter / 2;
+                double radius = incl.diameter / 2;
 
                 Attributes boreholeLineAttr = LogCurveLineAttr(ref borTable, ref borFN, boreholeId, sR);
                 // The smallest measurement of this borehole becomes the zero of the offset, so the
@@ -558,12 +558,12 @@ namespace ArcSceneLib
 
                         // distance is passed by reference, and its value after the call is used as the
                         // along-axis coordinate below.
-                        inclSeg = borRow.InclSegByDist(ref distance);
+                        inclSeg = incl.InclSegByDist(ref distance);
                         // In local segment coordinates x runs along the axis, and the offset is split
                         // into y and z by logCurveAngle in radians. For example, radius 0.1,
                         // measurement 15, minimum 10 and scale 0.1 give an offset of 0.6; at angle 0
                         // this is y = 0 and z = 0.6.
-                        IPoint curCoords = Geometry.ConstructPoint3D(distance, (diameter + (measurement - minVal) * scale) * Math.Sin(logCurveAngle), (diameter + (measurement - minVal) * scale) * Math.Cos(logCurveAngle));
+                        IPoint curCoords = Geometry.ConstructPoint3D(distance, (radius + (measurement - minVal) * scale) * Math.Sin(logCurveAngle), (radius + (measurement - minVal) * scale) * Math.Cos(logCurveAngle));
 
                         // Moves the local point to the segment's start and rotates it by the segment's
                         // orientation to give scene coordinates.
