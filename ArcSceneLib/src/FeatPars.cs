@@ -237,9 +237,9 @@ namespace ArcSceneLib
                 // diameter, then moved to the collar point and rotated by dip direction and dip.
                 double r = diameter / 2;
                 double theta = 2 * Math.PI;
-                // 0.2617993877991494 is 15 degrees in radians (pi/12), so a full turn of theta
-                // gives 24 facets around the cylinder wall.
-                double delta = 0.2617993877991494;
+                // 15 degrees per step, so a full turn of theta gives 24 facets around the cylinder
+                // wall.
+                double delta = Geometry.DegToRad(15);
                 IGeometry cylinder = Geometry.ConstructCylinder(r, length, theta, delta);
                 Geometry.TransformGeometry(ref cylinder, objPars.coords, objPars.dipAngleFromX, objPars.dip);
                 return cylinder;

@@ -7,14 +7,12 @@ namespace ArcSceneLib
 {    
     public class Geometry
     {
-        const double PI = 3.141592653589793;
         static object MISSING = Type.Missing;
 
         public static void PointToColl(double x, double y, double z, ref ESRIGeometry.IPointCollection ptColl)
         {
             ESRIGeometry.IPoint newPoint = ConstructPoint3D(x, y, z);
             ptColl.AddPoint(newPoint, ref MISSING, ref MISSING);
-            return;
         }
 
         public static double AngleFromX(double azimuth, double xAxisAzim)
@@ -176,9 +174,8 @@ namespace ArcSceneLib
 
         public static ESRIGeometry.IGeometry ConstructPoint(ESRIGeometry.IPoint pt)
         {
-            ESRIGeometry.IGeometry geometry = (ESRIGeometry.IGeometry)pt;
             MakeZAware(pt, true);
-            return geometry;
+            return pt;
         }
 
         public static ESRIGeometry.IGeometry ConstructPolyline(List<ESRIGeometry.IPoint> points) // There must be at least two points in the collection
@@ -196,7 +193,7 @@ namespace ArcSceneLib
 
         public static double DegToRad(double decimalDegrees)
         {
-            return (decimalDegrees * PI) / 180;
+            return (decimalDegrees * Math.PI) / 180;
         }
 
         public static void MakeZAware(ESRIGeometry.IGeometry geometry, bool hasZ)
@@ -243,7 +240,7 @@ namespace ArcSceneLib
 
         public static double RadToDeg(double radians)
         {
-            return (radians * 180) / PI;
+            return (radians * 180) / Math.PI;
         }
 
         public static void RotatePoint(ref ESRIGeometry.IPoint pt, double angle, double vx, double vy, double vz)

@@ -49,8 +49,7 @@ namespace ArcSceneLib
         public static IFields FCFields(ref List<string> fieldNames, ref List<esriFieldType> fieldTypes, esriGeometryType gT, ISpatialReference sR)
         {
             // Names and types are paired by index, so unequal counts would misalign every field.
-            bool different = fieldNames.Count != fieldTypes.Count;
-            if (different == true)
+            if (fieldNames.Count != fieldTypes.Count)
                 throw new Exception("ArcSceneLib.Output.FCFields error - different counts of field names and field types!");
 
             IFields tableFields = new FieldsClass();
