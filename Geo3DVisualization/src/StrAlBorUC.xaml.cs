@@ -122,19 +122,19 @@ namespace Geo3DVisualization
         {
             bool check = CheckInput();
             if (!check) return;
-            ArcSceneLib.FeatPars.Text3DPars te;
+            ArcSceneLib.FeatPars.Text3DPars labelPars;
             // Label text parameters are passed only while the label combo box is enabled, which
             // follows the Labels check box; otherwise null is passed and no label field is mapped.
-            if ((bool)labelCmB.IsEnabled)
-                te = text3DPars;
-            else te = null;
+            if (labelCmB.IsEnabled)
+                labelPars = text3DPars;
+            else labelPars = null;
             ArcSceneLib.Input.FieldNames strNames = StrFieldNames();
             ArcSceneLib.Input.FieldNames borNames = BorFieldNames();
-            ITable s = ArcSceneLib.Input.XlsTable(inputStrTxb.Text);
-            ITable b = ArcSceneLib.Input.XlsTable(inputBorTxb.Text);
+            ITable strTable = ArcSceneLib.Input.XlsTable(inputStrTxb.Text);
+            ITable borTable = ArcSceneLib.Input.XlsTable(inputBorTxb.Text);
             // Both tables must pass CheckTable before anything is built; the first failure stops
             // the run, and the second table is not checked.
-            check = ArcSceneLib.Input.Check.CheckTable(ref s, ref strNames) && ArcSceneLib.Input.Check.CheckTable(ref b, ref borNames);
+            check = ArcSceneLib.Input.Check.CheckTable(ref strTable, ref strNames) && ArcSceneLib.Input.Check.CheckTable(ref borTable, ref borNames);
             if (!check) return;
             // The output name carries the x-axis azimuth, so the same name must be built here and
             // in CheckOutShp for the existence check to match the file actually written.
@@ -145,7 +145,7 @@ namespace Geo3DVisualization
             // negative.
             double limit = thicknessLimitUpDown.Value.GetValueOrDefault() / 1000;
 
-            ArcSceneLib.Tools.InputToStrAlBor(ref b, ref s, ref borNames, ref strNames, limit, (bool)inclinChB.IsChecked, output, sR, xAxisAzim, te, ArcScene.Document);
+            ArcSceneLib.Tools.InputToStrAlBor(ref borTable, ref strTable, ref borNames, ref strNames, limit, (bool)inclinChB.IsChecked, output, sR, xAxisAzim, labelPars, ArcScene.Document);
 
         }
 
@@ -277,7 +277,7 @@ namespace Geo3DVisualization
             names.shape = this.shapeCmB.Text;
             // A label field name is mapped only while labels are enabled, matching the null text
             // parameters passed in okBtn_Click.
-            if ((bool)this.labelCmB.IsEnabled)
+            if (this.labelCmB.IsEnabled)
                 names.label = this.labelCmB.Text;
             return names;
         }
@@ -368,70 +368,48 @@ namespace Geo3DVisualization
         {
             // Disabled combo boxes are allowed to stay empty, so only the fields used by the
             // chosen borehole mode and label setting are required.
-            bool anyNuLL = false;
+            bool anyNull = false;
             if (borIdStrCmB.Text == "")
-                anyNuLL = true;
-            else
-                if (distanceCmB.Text == "")
-                    anyNuLL = true;
-                else
-                    if (dipAzimStrCmB.Text == "")
-                        anyNuLL = true;
-                    else
-                        if (dipStrCmB.Text == "")
-                            anyNuLL = true;
-                        else
-                            if (widthCmB.Text == "")
-                                anyNuLL = true;
-                            else
-                                if (heightCmB.Text == "")
-                                    anyNuLL = true;
-                                else
-                                    if (thicknessCmB.Text == "")
-                                        anyNuLL = true;
-                                    else
-                                        if (shapeCmB.Text == "")
-                                            anyNuLL = true;
-                                        else
-                                            if (labelCmB.Text == "" && (bool)labelCmB.IsEnabled)
-                                                anyNuLL = true;
-                                            else
-                                                if (borIdBorCmB.Text == "")
-                                                    anyNuLL = true;
-                                                else
-                                                    if (xCmB.Text == "")
-                                                        anyNuLL = true;
-                                                    else
-                                                        if (yCmB.Text == "")
-                                                            anyNuLL = true;
-                                                        else
-                                                            if (zCmB.Text == "")
-                                                                anyNuLL = true;
-                                                            else
-                                                                if (dipAzimBorCmB.Text == "" && (bool)dipAzimBorCmB.IsEnabled)
-                                                                    anyNuLL = true;
-                                                                else
-                                                                    if (dipBorCmB.Text == "" && (bool)dipBorCmB.IsEnabled)
-                                                                        anyNuLL = true;
-                                                                    else
-                                                                        if (lengthCmB.Text == "" && (bool)lengthCmB.IsEnabled)
-                                                                            anyNuLL = true;
-                                                                        else
-                                                                            if (dipAzimInclCmB.Text == "" && (bool)dipAzimInclCmB.IsEnabled)
-                                                                                anyNuLL = true;
-                                                                            else
-                                                                                if (inclinCmB.Text == "" && (bool)inclinCmB.IsEnabled)
-                                                                                    anyNuLL = true;
-                                                                                else
-                                                                                    if (baseCmB.Text == "" && (bool)baseCmB.IsEnabled)
-                                                                                        anyNuLL = true;
-            // Reached for a missing value in any required combo box; the braces below are a plain
-            // block that runs whenever the early return is not taken.
-            if (!anyNuLL) return true;
-            {
-                System.Windows.MessageBox.Show("All combo boxes must be set to any value!");
-                return false;
-            }
+                anyNull = true;
+            else if (distanceCmB.Text == "")
+                anyNull = true;
+            else if (dipAzimStrCmB.Text == "")
+                anyNull = true;
+            else if (dipStrCmB.Text == "")
+                anyNull = true;
+            else if (widthCmB.Text == "")
+                anyNull = true;
+            else if (heightCmB.Text == "")
+                anyNull = true;
+            else if (thicknessCmB.Text == "")
+                anyNull = true;
+            else if (shapeCmB.Text == "")
+                anyNull = true;
+            else if (labelCmB.Text == "" && labelCmB.IsEnabled)
+                anyNull = true;
+            else if (borIdBorCmB.Text == "")
+                anyNull = true;
+            else if (xCmB.Text == "")
+                anyNull = true;
+            else if (yCmB.Text == "")
+                anyNull = true;
+            else if (zCmB.Text == "")
+                anyNull = true;
+            else if (dipAzimBorCmB.Text == "" && dipAzimBorCmB.IsEnabled)
+                anyNull = true;
+            else if (dipBorCmB.Text == "" && dipBorCmB.IsEnabled)
+                anyNull = true;
+            else if (lengthCmB.Text == "" && lengthCmB.IsEnabled)
+                anyNull = true;
+            else if (dipAzimInclCmB.Text == "" && dipAzimInclCmB.IsEnabled)
+                anyNull = true;
+            else if (inclinCmB.Text == "" && inclinCmB.IsEnabled)
+                anyNull = true;
+            else if (baseCmB.Text == "" && baseCmB.IsEnabled)
+                anyNull = true;
+            if (!anyNull) return true;
+            System.Windows.MessageBox.Show("All combo boxes must be set to any value!");
+            return false;
         }
     }
 }
