@@ -44,7 +44,7 @@ namespace Geo3DVisualization
         {
             // Yields null when no application hook is available, so callers such as okBtn_Click
             // may pass a null document on.
-            get { return (Application != null) ? Application.Document as ISxDocument : null;; }
+            get { return (Application != null) ? Application.Document as ISxDocument : null; }
         }
         /// <summary>
         /// Gets the reference to the ArcGIS ISxApplication object.

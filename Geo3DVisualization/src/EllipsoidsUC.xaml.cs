@@ -65,12 +65,12 @@ namespace Geo3DVisualization {
         private void okBtn_Click(object sender, RoutedEventArgs e) {
             if (!CheckInput())
                 return;
-            ArcSceneLib.FeatPars.Text3DPars TmpText3DPars;
+            ArcSceneLib.FeatPars.Text3DPars labelPars;
             // Text parameters go on only when labels are enabled; null means no labels.
             if (labelCmB.IsEnabled)
-                TmpText3DPars = text3DPars;
+                labelPars = text3DPars;
             else
-                TmpText3DPars = null;
+                labelPars = null;
             Input.FieldNames fieldNames = FieldNames();
             ITable tab = Input.XlsTable(inputTxb.Text);
             // CheckTable takes both by ref and may change the table or the field names before use.
@@ -79,7 +79,7 @@ namespace Geo3DVisualization {
             // The output name is derived from the x axis azimuth; CheckOutShp uses the same
             // derived name.
             string shpFullName = Output.AzimToName(outputTxB.Text, xAxisAzim);
-            Tools.InputToEllipsoids(ref tab, ref fieldNames, shpFullName, sR, xAxisAzim, TmpText3DPars, ArcScene.Document);
+            Tools.InputToEllipsoids(ref tab, ref fieldNames, shpFullName, sR, xAxisAzim, labelPars, ArcScene.Document);
         }
         #endregion
 

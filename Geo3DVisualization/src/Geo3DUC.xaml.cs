@@ -32,7 +32,7 @@ namespace Geo3DVisualization
             {
                 // The azimuth is kept in radians for the dialogs; for example 180 degrees becomes
                 // about 3.1416.
-                xAxisAzimuth = ArcSceneLib.Geometry.DegToRad((double)(xAxisAzimUpDown.Value.Value));
+                xAxisAzimuth = ArcSceneLib.Geometry.DegToRad(xAxisAzimUpDown.Value.Value);
             }
             catch
             {
@@ -48,10 +48,10 @@ namespace Geo3DVisualization
         /// </summary>
         private Text3DPars CreateText3DPars()
         {
-            double textSize = (double)(labelSizeUpDown.Value.GetValueOrDefault());
-            int red = (int)(labelRedUpDown.Value.GetValueOrDefault());
-            int green = (int)(labelGreenUpDown.Value.GetValueOrDefault());
-            int blue = (int)(labelBlueUpDown.Value.GetValueOrDefault());
+            double textSize = labelSizeUpDown.Value.GetValueOrDefault();
+            int red = (int)labelRedUpDown.Value.GetValueOrDefault();
+            int green = (int)labelGreenUpDown.Value.GetValueOrDefault();
+            int blue = (int)labelBlueUpDown.Value.GetValueOrDefault();
             int alpha = (int)labelTransparencyUpDown.Value.GetValueOrDefault();
             // The transparency control counts up from opaque, so it is inverted into alpha:
             // transparency 0 gives alpha 255, transparency 200 gives alpha 55.

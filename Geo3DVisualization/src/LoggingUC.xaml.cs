@@ -188,15 +188,15 @@ namespace Geo3DVisualization
 
             // Both tables are opened only after the output checks, so a name clash never opens
             // them.
-            ITable xlsT = Input.XlsTable(this.inputLogTxb.Text);
+            ITable logTable = Input.XlsTable(this.inputLogTxb.Text);
 
-            ITable xlsB = Input.XlsTable(this.inputBorTxb.Text);
+            ITable borTable = Input.XlsTable(this.inputBorTxb.Text);
 
-            isCorrect = Input.Check.CheckTable(ref xlsT, ref logFNs);
+            isCorrect = Input.Check.CheckTable(ref logTable, ref logFNs);
             if (!isCorrect)
                 return;
 
-            isCorrect = Input.Check.CheckTable(ref xlsB, ref borFNs);
+            isCorrect = Input.Check.CheckTable(ref borTable, ref borFNs);
             if (!isCorrect)
                 return;
 
@@ -205,7 +205,7 @@ namespace Geo3DVisualization
             // use, so 90 becomes about 1.5708.
             double logAngle = ArcSceneLib.Geometry.DegToRad((double)this.logCurveAngleUpDown.Value);
 
-            Tools.InputToLoggingCurve(ref xlsB, ref xlsT, ref borFNs, ref logFNs, scale, logAngle, (bool)this.inclinChB.IsChecked,
+            Tools.InputToLoggingCurve(ref borTable, ref logTable, ref borFNs, ref logFNs, scale, logAngle, (bool)this.inclinChB.IsChecked,
                                       pointName, lineName, this.sR, this.xAxisAzim, t3DPars, ArcScene.Document);
         }
 

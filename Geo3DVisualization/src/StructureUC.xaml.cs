@@ -190,9 +190,9 @@ namespace Geo3DVisualization
 
 			IPoint pnt = Geometry.ConstructPoint3D(x, y, z);
 
-			Attributes attBut = CreateAttributes();
+			Attributes attributes = CreateAttributes();
 			Tools.InputToStructure(ref pnt, dipAngleFromX, dipRad, width, height, thickness, thicknessLimit,
-			                       isEllipse, outText3DPars, shpFullName, ref attBut, ArcScene.Document);
+			                       isEllipse, outText3DPars, shpFullName, ref attributes, ArcScene.Document);
 		}
 
 		private Attributes CreateAttributes()
